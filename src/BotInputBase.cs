@@ -1,0 +1,8 @@
+using UnityEngine;
+
+public abstract class BotInputBase : MonoBehaviour
+{
+	public virtual void UpdateSecondary()
+	{
+	}
+}

@@ -1,0 +1,43 @@
+using UnityEngine;
+
+public class MaterialSwap : BotDecoration
+{
+
+	public Renderer[] meshesToSwap;
+	public Material newMaterial;
+	public Material vanillaMaterial;
+	Material oldMaterial;
+	
+	public override void Activate ()
+	{
+		foreach(Renderer m in meshesToSwap)
+		{
+            if (oldMaterial == null)
+                oldMaterial = m.sharedMaterial;
+			m.material = newMaterial;
+		}
+	}
+	
+	public override void Deactivate ()
+	{
+		foreach(Renderer m in meshesToSwap)
+		{
+			m.material = vanillaMaterial;
+		}
+	}
+	
+	public override void Revert ()
+	{
+        if (oldMaterial == null)
+        {
+            Debug.LogWarning("[MaterialSwap] Material Swap was not activated!");
+            return;
+        }
+
+		foreach(Renderer m in meshesToSwap)
+		{
+            m.material = oldMaterial;
+		}
+        oldMaterial = null;
+	}
+}

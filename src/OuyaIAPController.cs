@@ -1,0 +1,9 @@
+using UnityEngine;
+using System.Collections.Generic;
+
+public class OuyaIAPController : MonoBehaviour {
+	
+    public List<OuyaIAPPurchaseButton> purchaseButtons;
+
+    public static OuyaIAPController instance;
+}

@@ -377,3 +377,11 @@ public class DevoidUtil : MonoBehaviour
 	    }
 	}
 }
+
+// Extension forms of the DevoidUtil searches, for callers that write them as Transform/GameObject methods
+public static class DevoidUtilExtensions
+{
+	public static Transform FindBelow( this Transform node, string name ) { return DevoidUtil.FindBelow( node, name ); }
+	public static List<T> GetComponentsInChildrenIncludeDisabled<T>( this GameObject obj ) where T : Component { return DevoidUtil.GetComponentsInChildrenIncludeDisabled<T>( obj ); }
+	public static T GetComponentInChildrenIncludeDisabled<T>( this GameObject obj ) where T : Component { return DevoidUtil.GetComponentInChildrenIncludeDisabled<T>( obj ); }
+}

@@ -52,7 +52,7 @@ public class Jump : BotDecoration {
 			jumpButton.isEnabled = false;
 		}
 		
-		DevoidUtil.InvokeLater(this,2f,delegate {
+		DevoidUtil.InvokeLater(this,2f,delegate() {
 			disabledButton = false;	
 		});
 		

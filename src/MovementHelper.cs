@@ -5,7 +5,7 @@ public class MovementHelper : MonoBehaviour {
 
   // Use this for initialization
   void OnEnable () {
-    DevoidUtil.InvokeLater (this, null, delegate {
+    DevoidUtil.InvokeLater (this, null, delegate() {
       if(PlayerInventory.helpersEnabled || (PlayerInventory.tutorialEnabled && Tutorial.touchTutorial)) {
         renderer.enabled = true;
       } else {

@@ -6,7 +6,7 @@ using System;
 
 public class TileGenerator : MonoBehaviour {
     
-	public enum TileTheme { Jungle, Desert, Concrete, Metal, Rail };
+	public enum TileTheme { Jungle, Desert, Concrete, Metal, Rail, DefaultTheme = Jungle };
 	public enum TileKind { Floor, Hole, Obstacle, OverheadObstacle };
 
     [System.Serializable]
@@ -1114,7 +1114,7 @@ public class TileGenerator : MonoBehaviour {
             if(UnityEngine.Random.value < sectionScrapChance) {
                 Transform scrap = PoolInstantiate(DevoidUtil.RandomPick(desertTiles.scrapFormations));
                 GenericProp prop = scrap.GetComponent<GenericProp>();
-                DevoidUtil.InvokeLater(this, null, delegate{
+                DevoidUtil.InvokeLater(this, null, delegate(){
                     BotController.instance.GetComponentInChildren<DoubleGems>().KeepStuffColored();
                 }); 
 

@@ -4,7 +4,6 @@
  */
 using UnityEngine;
 using Prime31;
-using DevoidInputInfo;
 
 public class Utility : BotDecoration {
 	public enum _MomentToUse {
@@ -13,6 +12,7 @@ public class Utility : BotDecoration {
         OnBuy,
         OnMagicBoxWin,
         None,
+        NextSession,
     }
     public _MomentToUse momentToUse;
     public Texture2D prizeTexture;

@@ -1,0 +1,338 @@
+// The main scene's user interface: the UI root and camera, the landing screen with its pull-down
+// menu and options, the HUD, the pause menu, the end screen, the tutorial's widgets, and the
+// game controllers that hold them (StartScript, SessionController, PlayerInventory).
+using UnityEngine;
+
+public partial class MainScene
+{
+	public Camera uiCamera;
+	public Transform ui;
+	public GameObject hud, landing, pulldownMenu, pauseMenu, endMenu;
+
+	void BuildUI()
+	{
+		UIPanel panel = Scenes.UiRoot("UI Root", out uiCamera);
+		uiCamera.gameObject.AddComponent<UICameraCommands>();
+		ui = panel.transform;
+
+		GameObject starter = Scenes.Obj("StartScript");
+		startScript = starter.AddComponent<StartScript>();
+		GameObject sessionObj = Scenes.Obj("SessionController");
+		session = sessionObj.AddComponent<SessionController>();
+		session.sellMissions = new SessionController._SellMissions();
+		session.gameplay = new SessionController._Gameplay();
+		session.pausing = new SessionController._Pausing();
+		session.endGame = new SessionController._EndGame();
+		session.garage = new SessionController._Garage();
+		session.missions = new SessionController._Missions();
+		session.landing = new SessionController._Landing();
+
+		BuildLanding(starter);
+		BuildHud();
+		BuildPause();
+		BuildEndGame();
+		BuildTutorialUI();
+
+		// StartScript: the intro sequence from the landing camera to the run.
+		StartScript s = startScript;
+		s.startCamera = startCamera;
+		s.gameplayCamera = gameplayCamera;
+		s.laptopScreenCamera = laptopScreenCamera;
+		s.playerFallTime = 2;
+		// The fall goes from the start height (curve 1) down to the road (curve 0).
+		s.playerFallCurve = new AnimationCurve(new Keyframe(0, 1), new Keyframe(1, 0));
+		s.playerSpeedCurve = Scenes.Linear();
+		s.cameraRotationCurve = Scenes.Ease();
+		s.playerFinalY = 0.5f;
+		s.playerStartY = 5.26f;
+		s.playerStartSpeed = 8;
+		s.playerStartAcceleration = 0.2f;
+		s.explosionOrigin = Scenes.Obj("explosion origin", null, 3, 0, 2).transform;
+		s.particles = Scenes.Obj("explosion particles");
+		s.particles.AddComponent<ParticleSystem>();
+		s.particles.SetActive(false);
+		Rigidbody debris = Scenes.Obj("garage door debris", null, 3, 1, 3).AddComponent<Rigidbody>();
+		debris.isKinematic = true;
+		s.bodiesToExplode = new[] { debris };
+		s.explosionShake = new Shaker.ShakeParams();
+		s.botLandingShake = new Shaker.ShakeParams();
+		s.titleHUDtoFade = new UIWidget[] { title, session.landing.tapToBegin };
+		s.titleHUDtoDisable = new[] { session.landing.startTrigger };
+		s.gameHUDtoFade = new UIWidget[] { session.gameplay.distanceLabel, session.gameplay.gemsLabel };
+		s.gameHUDtoEnable = new[] { session.pausing.pauseButton };
+		s.pulldownStuff = pulldownStuff;
+	}
+
+	UILabel title;
+	GameObject pulldownStuff;
+
+	void BuildLanding(GameObject starter)
+	{
+		SessionController._Landing l = session.landing;
+		landing = Scenes.Obj("Landing", ui);
+		title = Scenes.Label("title", landing.transform, "game title", 0, 200);
+		l.tapToBegin = Scenes.Label("tap to begin", landing.transform, "tap to begin", 0, -200);
+		l.startTrigger = Scenes.MessageButton("start trigger", landing.transform, starter, "GameStart");
+		l.startTrigger.transform.localPosition = new Vector3(0, 0, 10);
+		l.startTrigger.GetComponent<BoxCollider>().size = new Vector3(4000, 4000, 1);
+		startScript.startTrigger = l.startTrigger;
+
+		// The pull-down: its button slides the menu between its closed and opened positions; its
+		// "secondary collider" is on while the menu is open.
+		pulldownStuff = Scenes.Obj("pulldown", ui);
+		pulldownMenu = Scenes.Obj("pulldown menu", pulldownStuff.transform, 0, 1100);
+		l.pulldownMenu = pulldownMenu.transform;
+		l.pulldownOpenedPosition = new Vector3(0, 150, 0);
+		TweenPosition slide = pulldownMenu.AddComponent<TweenPosition>();
+		slide.from = new Vector3(0, 1100, 0);
+		slide.to = l.pulldownOpenedPosition;
+		slide.duration = 0.3f;
+		slide.enabled = false;
+		l.pulldownButton = Scenes.Button("pulldown button", pulldownStuff.transform, 300, 320, "options");
+		UIButtonTween pull = l.pulldownButton.AddComponent<UIButtonTween>();
+		pull.tweenTarget = pulldownMenu;
+		pull.trigger = AnimationOrTween.Trigger.OnPressTrue;
+		pull.playDirection = AnimationOrTween.Direction.Toggle;
+		GameObject secondary = Scenes.Obj("secondary collider", l.pulldownButton.transform);
+		secondary.AddComponent<BoxCollider>().enabled = false;
+		l.pulldownButton.AddComponent<PulldownAnimation>().secondaryCollider = secondary.GetComponent<Collider>();
+		l.mogaPullLabel = Scenes.Label("moga pull label", pulldownStuff.transform, "", 300, 280);
+		l.ouyaPullLabel = Scenes.Label("ouya pull label", pulldownStuff.transform, "", 300, 280);
+
+		Transform menu = pulldownMenu.transform;
+		l.garageButton = Scenes.Button("_dropdown_Button_GARAGE_BUTTONKEYS", menu, 0, 100, "garage");
+		l.garageButton.AddComponent<UIButtonKeys>();
+		Option(menu, BinaryOption._MenuOptions.Tutorial, "tutorial", 40);
+		Option(menu, BinaryOption._MenuOptions.Helpers, "helpers", -20);
+		Volume(menu, VolumeControl.SoundType.Music, "music", -80);
+		Volume(menu, VolumeControl.SoundType.Sound, "sound", -140);
+		Scenes.MessageButton("master reset", menu, session.gameObject, "MasterReset", 0, -200, "reset progress");
+		session.sellMissions.mainMenuBackButton = Scenes.Button("main menu back", menu, 0, -260, "back").AddComponent<UIButtonKeys>();
+		session.sellMissions.mainMenuSellButton = Scenes.Button("main menu sell missions", menu, 0, -320, "sell missions").AddComponent<UIButtonKeys>();
+
+		// Quit confirmation: Back on the landing screen opens it, Back again or "no" closes it.
+		GameObject exitPopup = Scenes.Obj("exit popup", ui, 0, 0, -20);
+		Scenes.Label("exit question", exitPopup.transform, "quit the game?", 0, 60);
+		Scenes.MessageButton("exit yes", exitPopup.transform, session.gameObject, "ForceExit", -100, -40, "yes");
+		GameObject no = Scenes.MessageButton("exit no", exitPopup.transform, session.gameObject, "DoNotExit", 100, -40, "no");
+		GameObject exitToggle = Scenes.Obj("exit confirm", ui);
+		Scenes.Toggle(exitToggle, exitPopup);
+		Scenes.Toggle(no, exitPopup);
+		l.exitConfirmButton = exitToggle.transform;
+		l.exitConfirmNopeButton = no.transform;
+	}
+
+	void Option(Transform menu, BinaryOption._MenuOptions which, string name, float y)
+	{
+		GameObject go = Scenes.Obj(name + " option", menu, 0, y);
+		Scenes.Label("Label", go.transform, name, -150, 0);
+		BinaryOption option = go.AddComponent<BinaryOption>();
+		option.optionToSet = which;
+		option.onButton = Checkbox(go.transform, name + " on", option, 0);
+		option.offButton = Checkbox(go.transform, name + " off", option, 120);
+	}
+
+	UICheckbox_devoid Checkbox(Transform parent, string name, BinaryOption receiver, float x)
+	{
+		GameObject b = Scenes.Button(name, parent, x, 0, name.Substring(name.LastIndexOf(' ') + 1));
+		UICheckbox_devoid c = b.AddComponent<UICheckbox_devoid>();
+		c.checkSprite = Scenes.Sprite("checkmark", b.transform, "check", 20, 20, -40);
+		c.radioButtonRoot = parent;
+		c.eventReceiver = receiver.gameObject;
+		c.functionName = "UpdateSettings";
+		return c;
+	}
+
+	void Volume(Transform menu, VolumeControl.SoundType type, string name, float y)
+	{
+		GameObject b = Scenes.Button(name + " checkbox", menu, 0, y, name);
+		UICheckbox c = b.AddComponent<UICheckbox>();
+		c.checkSprite = Scenes.Sprite("checkmark", b.transform, "check", 20, 20, -40);
+		UIVolumeControl v = b.AddComponent<UIVolumeControl>();
+		v.soundType = type;
+		v.checkbox = c;
+	}
+
+	void BuildHud()
+	{
+		SessionController._Gameplay g = session.gameplay;
+		hud = Scenes.Obj("HUD", ui);
+		g.distanceLabel = Scenes.Label("distance", hud.transform, "0m", -500, 320);
+		g.gemsLabel = Scenes.Label("gems", hud.transform, "0", 500, 320);
+		GameObject hudToggle = Scenes.Obj("hud toggle", ui);
+		Scenes.Toggle(hudToggle, hud);
+		g.hudToggleButton = hudToggle;
+		session.pausing.pauseButton = Scenes.MessageButton("pause button", ui, session.gameObject, "PauseCommand", 560, 320, "pause");
+		session.pausing.pauseButton.SetActive(false);
+
+		// The jump HUD: the button and fuel meter that Jump drives, shown by its HUD button's OnClick
+		// once the start-of-run utilities are gone, hidden by OnPress(true) at the end of a run.
+		GameObject jumpHud = Scenes.Obj("jump hud", ui);
+		GameObject jumpButton = Scenes.MessageButton("jump button", jumpHud.transform, bot.gameObject, "DoJump", 500, -250, "jump");
+		jump.jumpButton = jumpButton.GetComponent<UIButton>();
+		jump.fuelMeter = Scenes.Sprite("fuel meter", jumpHud.transform, "fuel", 20, 100, 580, -250).transform;
+		GameObject jumpHudButton = Scenes.Obj("jump hud button", ui);
+		Scenes.Toggle(jumpHudButton, jumpHud);
+		UIButtonTween hideJump = jumpHudButton.AddComponent<UIButtonTween>();
+		hideJump.tweenTarget = jumpHud;
+		hideJump.trigger = AnimationOrTween.Trigger.OnPressTrue;
+		hideJump.playDirection = AnimationOrTween.Direction.Reverse;
+		hideJump.disableWhenFinished = AnimationOrTween.DisableCondition.DisableAfterReverse;
+		jump.hudButton = jumpHudButton.transform;
+		jump.startUtilityButtons = UtilityPanel("utility buttons start", Utility._MomentToUse.SessionStart, boost, doubleGems);
+		UtilityPanel("utility buttons end", Utility._MomentToUse.SessionEnd, repair);
+	}
+
+	// A group of utility buttons for one moment of a run: UtilityButtons opens and closes its panel
+	// by sending itself OnClick; each button spends one owned unit through UIUseUtility.
+	UtilityButtons UtilityPanel(string name, Utility._MomentToUse moment, params Utility[] utilities)
+	{
+		GameObject go = Scenes.Obj(name, ui);
+		UtilityButtons buttons = go.AddComponent<UtilityButtons>();
+		buttons.moment = moment;
+		GameObject panel = Scenes.Obj(name + " panel", go.transform, 0, -100);
+		Scenes.Toggle(go, panel);
+		UIFilledSprite[] clocks = new UIFilledSprite[utilities.Length];
+		for (int i = 0; i < utilities.Length; i++)
+		{
+			GameObject b = Scenes.Button(utilities[i].name, panel.transform, (i - (utilities.Length - 1) * 0.5f) * 200, 0, utilities[i].name);
+			UIUseUtility use = b.AddComponent<UIUseUtility>();
+			use.utility = utilities[i];
+			use.countLabel = Scenes.Label("count", b.transform, "x0", 0, -40);
+			GameObject clock = Scenes.Obj("clock", b.transform, 0, 40);
+			clock.transform.localScale = new Vector3(40, 40, 1);
+			clocks[i] = clock.AddComponent<UIFilledSprite>();
+			clocks[i].spriteName = "clock";
+		}
+		buttons.clocks = clocks;
+		return buttons;
+	}
+
+	void BuildPause()
+	{
+		SessionController._Pausing p = session.pausing;
+		pauseMenu = Scenes.Obj("pause menu", ui, 0, 0, -10);
+		Transform m = pauseMenu.transform;
+		Scenes.Label("paused", m, "paused", 0, 250);
+		Scenes.MessageButton("resume", m, session.gameObject, "PauseCommand", 0, 120, "resume");
+		Scenes.MessageButton("play again", m, session.gameObject, "PlayAgainFromPause", 0, 40, "play again");
+		Scenes.MessageButton("menu", m, session.gameObject, "BackToMenu", 0, -40, "menu");
+		p.pauseMissionsButtonKeys = Scenes.Button("__pause_missions_BUTTONKEYS", m, 0, -120, "missions").AddComponent<UIButtonKeys>();
+		p.missionsBackButtonKeys = Scenes.Button("missions back", m, 0, -200, "back").AddComponent<UIButtonKeys>();
+		p.missionsBackButtonKeys.gameObject.SetActive(false);
+		GameObject receiver = Scenes.Obj("pause toggle", ui);
+		Scenes.Toggle(receiver, pauseMenu);
+		p.messageReceiver = receiver;
+		p.messageToSend = "OnClick";
+		p.stuffToDisable = new Behaviour[0];
+	}
+
+	void BuildEndGame()
+	{
+		SessionController._EndGame e = session.endGame;
+		e.killCam = killCam;
+		endMenu = Scenes.Obj("end menu", ui, 0, 0, -10);
+		GameObject endToggle = Scenes.Obj("end toggle", ui);
+		Scenes.Toggle(endToggle, endMenu);
+		e.endGameMenu = endToggle;
+		Transform m = endMenu.transform;
+		e.scoreLabel = Scenes.Label("score", m, "0m", 0, 200);
+		e.highScoreLabel = Scenes.Label("best", m, "0m", 0, 140);
+		e.gemsLabel = Scenes.Label("run gems", m, "0", 0, 80);
+		e.gemIconTop = Scenes.Sprite("gem icon top", m, "gem", 30, 30).transform;
+		e.gemIconBottom = Scenes.Sprite("gem icon bottom", m, "gem", 30, 30).transform;
+		UILabel newBest = Scenes.Label("new best", m, "new best!", 0, 170);
+		UILabel oldBest = Scenes.Label("best caption", m, "best:", -100, 140);
+		e.stuffToShowIfHighScore = new UIWidget[] { newBest };
+		e.stuffToShowIfLowScore = new UIWidget[] { oldBest, e.highScoreLabel };
+		e.totalGemsLabels = new[] { new SessionController._EndGame._GemAndLabel { label = Scenes.Label("total gems", m, "0", 0, 20) } };
+		e.playAgainButton = Scenes.MessageButton("end play again", m, session.gameObject, "PlayAgain", 0, -100, "play again");
+		e.playAgainButton.AddComponent<UIButtonKeys>();
+		e.garageButton = Scenes.Button("end garage", m, 0, -180, "garage");
+		e.garageButton.AddComponent<UIButtonKeys>();
+		Scenes.MessageButton("end menu button", m, session.gameObject, "BackToMenu", 0, -260, "menu");
+		e.sellMissionsGroup = Scenes.Obj("end sell missions", m).transform;
+		GameObject bg = Scenes.Obj("global bg", ui);
+		Scenes.Toggle(bg, Scenes.Sprite("global bg sprite", ui, "dark", 1280, 720).gameObject);
+		e.globalBg = bg;
+		e.flash = Scenes.Sprite("flash", ui, "white", 1280, 720).gameObject;
+		TweenColor flashFade = e.flash.AddComponent<TweenColor>();
+		flashFade.from = Color.white;
+		flashFade.to = new Color(1, 1, 1, 0);
+		flashFade.duration = 0.5f;
+		e.flash.AddComponent<Flash>();
+	}
+
+	void BuildTutorialUI()
+	{
+		Tutorial t = tutorial;
+		Transform parent = Scenes.Obj("tutorial", ui).transform;
+		UILabel message = Scenes.Label("tutorial message", parent, "", 0, -300);
+		TweenPosition mp = message.gameObject.AddComponent<TweenPosition>();
+		mp.to = new Vector3(0, 0, 0);
+		mp.duration = 0.3f;
+		mp.enabled = false;
+		TweenColor mc = message.gameObject.AddComponent<TweenColor>();
+		mc.from = Color.white;
+		mc.to = Color.white;
+		mc.duration = 0.3f;
+		mc.enabled = false;
+		UIButtonTween messageTween = message.gameObject.AddComponent<UIButtonTween>();
+		messageTween.tweenTarget = message.gameObject;
+		messageTween.trigger = AnimationOrTween.Trigger.OnPressTrue;
+		messageTween.playDirection = AnimationOrTween.Direction.Forward;
+		message.gameObject.SetActive(false);
+		t.messageLabel = message.gameObject;
+		t.getReadyLabel = TweenedLabel(parent, "get ready", "get ready!\n\n3");
+		t.greatLabel = TweenedLabel(parent, "great", "great!");
+		t.leftHand = Scenes.Sprite("left hand", parent, "hand").gameObject;
+		t.rightHand = Scenes.Sprite("right hand", parent, "hand").gameObject;
+		t.middleHand = Scenes.Sprite("middle hand", parent, "hand").gameObject;
+		t.leftHint = Scenes.Sprite("left hint", parent, "hint").gameObject;
+		t.rightHint = Scenes.Sprite("right hint", parent, "hint").gameObject;
+		t.middleHint = Scenes.Sprite("middle hint", parent, "hint").gameObject;
+		foreach (GameObject g in new[] { t.leftHand, t.rightHand, t.middleHand, t.leftHint, t.rightHint, t.middleHint })
+			g.SetActive(false);
+		t.leftWheelCounter = leftWheelCounter;
+		t.rightWheelCounter = rightWheelCounter;
+		t.middleWheelCounter = middleWheelCounter;
+		t.doubleTapCounter = doubleTapCounter;
+		// The dark background that holds the stage's button comes and goes with each message.
+		GameObject dark = Scenes.Obj("tutorial dark bg", parent);
+		GameObject darkGroup = Scenes.Obj("tutorial dark bg group", parent, 0, 0, 5);
+		Scenes.Sprite("tutorial dark bg sprite", darkGroup.transform, "dark", 1280, 720);
+		Scenes.Toggle(dark, darkGroup);
+		t.darkBgButton = dark.transform;
+		GameObject button = Scenes.MessageButton("tutorial button", darkGroup.transform, t.gameObject, "UnblockTutorialMessage", 0, -150, "continue");
+		TweenPosition bp = button.AddComponent<TweenPosition>();
+		bp.duration = 0.3f;
+		bp.enabled = false;
+		button.AddComponent<UIButtonKeys>();
+		t.tutorialButton = button.GetComponent<UIButton>();
+		t.ouyaLeftPrompt = Prompt(parent, "left prompt");
+		t.ouyaRightPrompt = Prompt(parent, "right prompt");
+		t.ouyaLeftPromptStick = Prompt(parent, "left stick prompt");
+		t.ouyaRightPromptStick = Prompt(parent, "right stick prompt");
+		t.ouyaLeftWheelPrompt = Prompt(parent, "left wheel prompt");
+		t.ouyaRightWheelPrompt = Prompt(parent, "right wheel prompt");
+	}
+
+	GameObject TweenedLabel(Transform parent, string name, string text)
+	{
+		UILabel l = Scenes.Label(name, parent, text, 0, 100);
+		TweenColor tc = l.gameObject.AddComponent<TweenColor>();
+		tc.from = new Color(1, 1, 1, 0);
+		tc.to = Color.white;
+		tc.duration = 0.3f;
+		tc.enabled = false;
+		l.gameObject.SetActive(false);
+		return l.gameObject;
+	}
+
+	UISprite Prompt(Transform parent, string name)
+	{
+		UISprite s = Scenes.Sprite(name, parent, "mogaDpad");
+		s.gameObject.SetActive(false);
+		return s;
+	}
+}

@@ -1,0 +1,58 @@
+// Stand-in for the Unity engine (UnityEngine): MonoBehaviour, the base of scripts. The engine calls its
+// messages (Awake, OnEnable, Start, Update, LateUpdate, OnDisable, OnDestroy, ...) by name, and runs
+// its coroutines.
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Reflection;
+
+namespace UnityEngine
+{
+	public class MonoBehaviour : Behaviour
+	{
+		[NonSerialized] internal bool m_Started;
+		[NonSerialized] internal List<Coroutine> m_Coroutines;
+		[NonSerialized] internal Messages.Lifecycle m_Methods;
+
+		internal override void InternalAwake() { Messages.Call(this, m_Methods.Awake, null); }
+		internal override void InternalEnable() { Messages.Call(this, m_Methods.OnEnable, null); }
+		internal override void InternalDisable() { Messages.Call(this, m_Methods.OnDisable, null); }
+		internal override void InternalDestroy() { Messages.Call(this, m_Methods.OnDestroy, null); }
+
+		public Coroutine StartCoroutine(IEnumerator routine)
+		{
+			if (routine == null) throw new NullReferenceException("routine is null");
+			return Coroutines.Start(this, routine, null);
+		}
+
+		public Coroutine StartCoroutine(string methodName) { return StartCoroutine(methodName, null); }
+
+		public Coroutine StartCoroutine(string methodName, object value)
+		{
+			MethodInfo method = null;
+			foreach (MethodInfo m in Messages.Find(GetType(), methodName))
+			{
+				if (typeof(IEnumerator).IsAssignableFrom(m.ReturnType)) { method = m; break; }
+			}
+			if (method == null)
+			{
+				Debug.LogError("Coroutine '" + methodName + "' couldn't be started!");
+				return null;
+			}
+			object[] args = method.GetParameters().Length == 0 ? null : new object[] { value };
+			try
+			{
+				IEnumerator routine = (IEnumerator)method.Invoke(this, BindingFlags.DoNotWrapExceptions, null, args, null);
+				return Coroutines.Start(this, routine, methodName);
+			}
+			catch (Exception e)
+			{
+				Debug.LogException(e);
+				return null;
+			}
+		}
+
+		public void StopCoroutine(string methodName) { Coroutines.Stop(this, methodName); }
+		public void StopAllCoroutines() { Coroutines.Stop(this, null); }
+	}
+}

@@ -175,9 +175,14 @@ public class PlayerInventory : MonoBehaviour
 		FillCatalogue();
 
 		if (!loaded)
+		{
 			Load();
+		}
 		else
+		{
+			UndoCutCashIn();
 			Attach();
+		}
 	}
 
 	#region load and save
@@ -185,21 +190,10 @@ public class PlayerInventory : MonoBehaviour
 	public static void Load()
 	{
 		loaded = true;
-
-		// A cash-in cut short (see SessionController) is undone, so its missions pay again only once
-		if (PlayerPrefs.HasKey("__transaction"))
-		{
-			string[] parts = PlayerPrefs.GetString("__transaction").Split('$');
-			int level, exp;
-			if (parts.Length >= 2 && int.TryParse(parts[0], out level) && int.TryParse(parts[1], out exp))
-			{
-				currentLevel = level;
-				currentExp = exp;
-			}
-			PlayerPrefs.DeleteKey("__transaction");
-		}
+		UndoCutCashIn();
 
 		mTutorialStage = tutorialEnabled ? 0 : -1;
+		utilitiesDueNextRun.Clear();
 
 		ownedDecorations = ReadList("ownedDecorations");
 		viewedDecorations = ReadList("viewedDecorations");
@@ -222,6 +216,25 @@ public class PlayerInventory : MonoBehaviour
 			currentMissions[i] = int.Parse(saved[i]);
 
 		Attach();
+	}
+
+	// SessionController notes the level and experience before it cashes in completed missions and
+	// drops the note once their slots have new missions. A note still there means the cash-in was
+	// cut short with the missions still current, so the experience goes back to what it was and
+	// they pay once when cashed in again.
+	static void UndoCutCashIn()
+	{
+		if (!PlayerPrefs.HasKey("__transaction"))
+			return;
+
+		string[] parts = PlayerPrefs.GetString("__transaction").Split('$');
+		int level, exp;
+		if (parts.Length >= 2 && int.TryParse(parts[0], out level) && int.TryParse(parts[1], out exp))
+		{
+			currentLevel = level;
+			currentExp = exp;
+		}
+		PlayerPrefs.DeleteKey("__transaction");
 	}
 
 	public static void Save()
@@ -297,8 +310,8 @@ public class PlayerInventory : MonoBehaviour
 	}
 
 	// Ties the loaded state to the scene's catalogue: equipped items become its objects, every
-	// utility gets a count, every slot a mission (a freed one or one left empty by a missing
-	// mission), and only the current missions are active.
+	// utility gets a count, a slot whose mission is missing or is NoMoreMissions gets a new one
+	// when there is one, and only the current missions are active.
 	static void Attach()
 	{
 		if (instance == null)
@@ -382,7 +395,7 @@ public class PlayerInventory : MonoBehaviour
 		SaveMissions();
 	}
 
-	// True once GetNewMission has had nothing but NoMoreMissions to give for every slot.
+	// True when every slot holds the NoMoreMissions mission: GetNewMission had nothing else to give.
 	public static bool allMissionsDone
 	{
 		get

@@ -48,7 +48,9 @@ public static class Host
 
 	static void Click(string name)
 	{
-		GameObject go = Engine.Objects.FirstOrDefault(o => o.name == name && o.activeInHierarchy);
+		// A UI object of that name comes first (a decoration on the bot may share it).
+		GameObject go = Engine.Objects.Where(o => o.name == name && o.activeInHierarchy)
+			.OrderBy(o => NGUITools.FindInParents<UICamera>(o) == null).FirstOrDefault();
 		if (go == null)
 		{
 			Engine.Print("no object named: " + name);

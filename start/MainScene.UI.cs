@@ -31,7 +31,9 @@ public partial class MainScene
 		BuildHud();
 		BuildPause();
 		BuildEndGame();
+		BuildGarage();
 		BuildTutorialUI();
+		BuildServices();
 
 		// StartScript: the intro sequence from the landing camera to the run.
 		StartScript s = startScript;
@@ -227,42 +229,6 @@ public partial class MainScene
 		p.stuffToDisable = new Behaviour[0];
 	}
 
-	void BuildEndGame()
-	{
-		SessionController._EndGame e = session.endGame;
-		e.killCam = killCam;
-		endMenu = Scenes.Obj("end menu", ui, 0, 0, -10);
-		GameObject endToggle = Scenes.Obj("end toggle", ui);
-		Scenes.Toggle(endToggle, endMenu);
-		e.endGameMenu = endToggle;
-		Transform m = endMenu.transform;
-		e.scoreLabel = Scenes.Label("score", m, "0m", 0, 200);
-		e.highScoreLabel = Scenes.Label("best", m, "0m", 0, 140);
-		e.gemsLabel = Scenes.Label("run gems", m, "0", 0, 80);
-		e.gemIconTop = Scenes.Sprite("gem icon top", m, "gem", 30, 30).transform;
-		e.gemIconBottom = Scenes.Sprite("gem icon bottom", m, "gem", 30, 30).transform;
-		UILabel newBest = Scenes.Label("new best", m, "new best!", 0, 170);
-		UILabel oldBest = Scenes.Label("best caption", m, "best:", -100, 140);
-		e.stuffToShowIfHighScore = new UIWidget[] { newBest };
-		e.stuffToShowIfLowScore = new UIWidget[] { oldBest, e.highScoreLabel };
-		e.totalGemsLabels = new[] { new SessionController._EndGame._GemAndLabel { label = Scenes.Label("total gems", m, "0", 0, 20) } };
-		e.playAgainButton = Scenes.MessageButton("end play again", m, session.gameObject, "PlayAgain", 0, -100, "play again");
-		e.playAgainButton.AddComponent<UIButtonKeys>();
-		e.garageButton = Scenes.Button("end garage", m, 0, -180, "garage");
-		e.garageButton.AddComponent<UIButtonKeys>();
-		Scenes.MessageButton("end menu button", m, session.gameObject, "BackToMenu", 0, -260, "menu");
-		e.sellMissionsGroup = Scenes.Obj("end sell missions", m).transform;
-		GameObject bg = Scenes.Obj("global bg", ui);
-		Scenes.Toggle(bg, Scenes.Sprite("global bg sprite", ui, "dark", 1280, 720).gameObject);
-		e.globalBg = bg;
-		e.flash = Scenes.Sprite("flash", ui, "white", 1280, 720).gameObject;
-		TweenColor flashFade = e.flash.AddComponent<TweenColor>();
-		flashFade.from = Color.white;
-		flashFade.to = new Color(1, 1, 1, 0);
-		flashFade.duration = 0.5f;
-		e.flash.AddComponent<Flash>();
-	}
-
 	void BuildTutorialUI()
 	{
 		Tutorial t = tutorial;
@@ -285,12 +251,13 @@ public partial class MainScene
 		t.messageLabel = message.gameObject;
 		t.getReadyLabel = TweenedLabel(parent, "get ready", "get ready!\n\n3");
 		t.greatLabel = TweenedLabel(parent, "great", "great!");
-		t.leftHand = Scenes.Sprite("left hand", parent, "hand").gameObject;
-		t.rightHand = Scenes.Sprite("right hand", parent, "hand").gameObject;
-		t.middleHand = Scenes.Sprite("middle hand", parent, "hand").gameObject;
-		t.leftHint = Scenes.Sprite("left hint", parent, "hint").gameObject;
-		t.rightHint = Scenes.Sprite("right hint", parent, "hint").gameObject;
-		t.middleHint = Scenes.Sprite("middle hint", parent, "hint").gameObject;
+		// The hands and hints point at the bot's wheels, so they ride on its legs.
+		t.leftHand = Hand("left hand", anatomy.leftLeg);
+		t.rightHand = Hand("right hand", anatomy.rightLeg);
+		t.middleHand = Hand("middle hand", anatomy.middleLeg);
+		t.leftHint = Hand("left hint", anatomy.leftLeg);
+		t.rightHint = Hand("right hint", anatomy.rightLeg);
+		t.middleHint = Hand("middle hint", anatomy.middleLeg);
 		foreach (GameObject g in new[] { t.leftHand, t.rightHand, t.middleHand, t.leftHint, t.rightHint, t.middleHint })
 			g.SetActive(false);
 		t.leftWheelCounter = leftWheelCounter;
@@ -315,6 +282,14 @@ public partial class MainScene
 		t.ouyaRightPromptStick = Prompt(parent, "right stick prompt");
 		t.ouyaLeftWheelPrompt = Prompt(parent, "left wheel prompt");
 		t.ouyaRightWheelPrompt = Prompt(parent, "right wheel prompt");
+	}
+
+	GameObject Hand(string name, BotAnatomy.Leg leg)
+	{
+		GameObject anchor = Scenes.Obj(name + " anchor", leg.referencePoint, 0, 1, -0.5f);
+		GameObject hand = Scenes.Obj(name, anchor.transform);
+		hand.AddComponent<MeshRenderer>();
+		return hand;
 	}
 
 	GameObject TweenedLabel(Transform parent, string name, string text)

@@ -11,6 +11,23 @@ public static class Game
 		return Path.Combine(Path.GetTempPath(), "prefs-" + Guid.NewGuid().ToString("N") + ".txt");
 	}
 
+	/// <summary>
+	/// A PlayerPrefs file as a returning player's would be: entries "type key value" with type i, f
+	/// or s, e.g. "s ownedUtilities Boost_300m=2". The tutorial is off unless an entry says otherwise.
+	/// </summary>
+	public static string SavedPrefs(params string[] entries)
+	{
+		string path = NewPrefs();
+		System.Text.StringBuilder sb = new System.Text.StringBuilder("i\ttutorialEnabled\t0\n");
+		foreach (string e in entries)
+		{
+			string[] p = e.Split(' ', 3);
+			sb.Append(p[0]).Append('\t').Append(p[1]).Append('\t').Append(p[2]).Append('\n');
+		}
+		File.WriteAllText(path, sb.ToString());
+		return path;
+	}
+
 	public static string Run(string commands, string prefs = null)
 	{
 		ProcessStartInfo psi = new ProcessStartInfo("dotnet", "\"" + Path.Combine(AppContext.BaseDirectory, "Start.dll") + "\"")

@@ -50,7 +50,12 @@ namespace UnityEngine
 			}
 			AudioSource.UpdateAll();
 			ProcessDestroys();
-			if (s_PendingLevel >= 0) LoadPendingLevel();
+			if (s_PendingLevel >= 0)
+			{
+				LoadPendingLevel();
+				// What the new scene destroys while it wakes is gone before its first frame.
+				ProcessDestroys();
+			}
 			Compact();
 		}
 

@@ -104,7 +104,11 @@ public class PlayerInventory : MonoBehaviour
 		set
 		{
 			if (value != tutorialEnabled)
+			{
 				mTutorialStage = value ? 0 : -1;
+				// The track ahead was laid for the old choice: SessionController.CheckSceneReset reloads it
+				shouldResetScene = true;
+			}
 			PlayerPrefs.SetInt("tutorialEnabled", value ? 1 : 0);
 		}
 	}
@@ -216,6 +220,8 @@ public class PlayerInventory : MonoBehaviour
 			currentMissions[i] = int.Parse(saved[i]);
 
 		Attach();
+		// The saved music and sound choices apply from the start
+		VolumeControl.UpdateVolumes(true);
 	}
 
 	// SessionController notes the level and experience before it cashes in completed missions and

@@ -4,6 +4,7 @@ using System;
 using System.Globalization;
 using System.Linq;
 using UnityEngine;
+using Object = UnityEngine.Object;
 
 public static class Host
 {
@@ -146,6 +147,10 @@ public static class Host
 			s += " missions: " + string.Join(",", PlayerInventory.currentMissions);
 		if (TileGenerator.instance) s += " tileset: " + TileGenerator.instance.currentTileset;
 		s += " tutorial: " + PlayerInventory.tutorialStage;
+		if (BGM.instance) s += " music: " + BGM.instance.audio.volume.ToString("0.##", CultureInfo.InvariantCulture);
+		s += " sound: " + NGUITools.soundVolume.ToString("0.##", CultureInfo.InvariantCulture);
+		Object[] helpers = Object.FindObjectsOfType(typeof(MovementHelper));
+		if (helpers.Length > 0) s += " helpers: " + (((MovementHelper)helpers[0]).renderer.enabled ? "shown" : "hidden");
 		return s;
 	}
 }

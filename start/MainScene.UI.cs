@@ -98,6 +98,10 @@ public partial class MainScene
 		GameObject secondary = Scenes.Obj("secondary collider", l.pulldownButton.transform);
 		secondary.AddComponent<BoxCollider>().enabled = false;
 		l.pulldownButton.AddComponent<PulldownAnimation>().secondaryCollider = secondary.GetComponent<Collider>();
+		// Closing the menu after the tutorial option changed reloads the scene with the right track.
+		UIButtonMessage reset = l.pulldownButton.AddComponent<UIButtonMessage>();
+		reset.target = session.gameObject;
+		reset.functionName = "CheckSceneReset";
 		l.mogaPullLabel = Scenes.Label("moga pull label", pulldownStuff.transform, "", 300, 280);
 		l.ouyaPullLabel = Scenes.Label("ouya pull label", pulldownStuff.transform, "", 300, 280);
 

@@ -13,6 +13,7 @@ public class FreeOfferButton : MonoBehaviour {
 	{
 		Debug.Log("OnAppPause");
 		if (waitForPause && !paused){
+			waitForPause = false;
 			var flyingGemsStartTime = 1f;
 			var flyingGemsDelayTime = .3f;
 			

@@ -139,13 +139,18 @@ public static class Host
 			if (cam)
 			{
 				Vector3 p = cam.WorldToScreenPoint(bot.transform.position);
-				s += string.Format(CultureInfo.InvariantCulture, " bot on screen: {0:0} {1:0} y: {2:0.00}", p.x, p.y, bot.transform.position.y);
+				s += string.Format(CultureInfo.InvariantCulture, " bot on screen: {0:0} {1:0} y: {2:0.00} camera height: {3:0.00}", p.x, p.y, bot.transform.position.y, cam.transform.position.y);
 			}
 		}
 		s += " total gems: " + PlayerInventory.totalCoins + " level: " + PlayerInventory.currentLevel + " boxes: " + PlayerInventory.magicBoxes;
 		if (PlayerInventory.currentMissions != null)
 			s += " missions: " + string.Join(",", PlayerInventory.currentMissions);
-		if (TileGenerator.instance) s += " tileset: " + TileGenerator.instance.currentTileset;
+		if (TileGenerator.instance)
+		{
+			s += " tileset: " + TileGenerator.instance.currentTileset;
+			if (TileGenerator.instance.currentSection) s += " section: " + TileGenerator.instance.currentSection.sectionId;
+		}
+		s += " objects: " + Engine.Objects.Count();
 		s += " tutorial: " + PlayerInventory.tutorialStage;
 		if (BGM.instance) s += " music: " + BGM.instance.audio.volume.ToString("0.##", CultureInfo.InvariantCulture);
 		s += " sound: " + NGUITools.soundVolume.ToString("0.##", CultureInfo.InvariantCulture);

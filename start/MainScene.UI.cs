@@ -243,7 +243,7 @@ public partial class MainScene
 		mp.duration = 0.3f;
 		mp.enabled = false;
 		TweenColor mc = message.gameObject.AddComponent<TweenColor>();
-		mc.from = Color.white;
+		mc.from = new Color(1, 1, 1, 0); // fades in with each stage and out at its end
 		mc.to = Color.white;
 		mc.duration = 0.3f;
 		mc.enabled = false;

@@ -36,13 +36,15 @@ public static class Game
 			RedirectStandardOutput = true,
 			UseShellExecute = false,
 		};
-		psi.Environment["PLAYERPREFS_FILE"] = prefs ?? NewPrefs();
+		string file = prefs ?? NewPrefs();
+		psi.Environment["PLAYERPREFS_FILE"] = file;
 		using (Process p = Process.Start(psi))
 		{
 			p.StandardInput.Write(commands.Replace("; ", "\n").Replace(";", "\n") + "\n");
 			p.StandardInput.Close();
 			string output = p.StandardOutput.ReadToEnd();
 			if (!p.WaitForExit(300000)) p.Kill();
+			if (prefs == null) File.Delete(file);
 			return output;
 		}
 	}

@@ -276,7 +276,8 @@ public class UICamera : MonoBehaviour
 	}
 
 	// Host-side helper: a finger tap on go (OnPress true, OnPress false, OnClick), through ProcessTouch. A finger
-	// cannot reach an inactive object or one whose collider is off; such a tap lands on nothing.
+	// cannot reach an inactive object, one whose collider is off, or one scaled down to less than a pixel (as NGUI
+	// hides items); such a tap lands on nothing.
 	public static void Tap(GameObject go)
 	{
 		bool reachable = go != null && go.activeInHierarchy && (go.collider == null || go.collider.enabled);
@@ -287,6 +288,12 @@ public class UICamera : MonoBehaviour
 			if (c != null) cam = c.GetComponent<UICamera>();
 		}
 		if (cam == null) cam = mList.Find(c => c != null);
+		if (reachable && go.collider != null && cam != null)
+		{
+			Bounds b = go.collider.bounds;
+			Vector3 size = cam.cachedCamera.WorldToScreenPoint(b.max) - cam.cachedCamera.WorldToScreenPoint(b.min);
+			reachable = Mathf.Abs(size.x) >= 1f && Mathf.Abs(size.y) >= 1f;
+		}
 
 		MouseOrTouch previousTouch = currentTouch;
 		int previousID = currentTouchID;

@@ -121,7 +121,9 @@ public static class Host
 		Camera cam = NGUITools.FindCameraForLayer(go.layer);
 		if (cam == null) return true;
 		Vector3 p = cam.WorldToScreenPoint(go.transform.position);
-		return p.x >= 0 && p.x <= Screen.width && p.y >= 0 && p.y <= Screen.height;
+		// A widget shrunk below a pixel is as good as hidden.
+		float size = Mathf.Abs(cam.WorldToScreenPoint(go.transform.position + go.transform.lossyScale.x * Vector3.right).x - p.x);
+		return p.x >= 0 && p.x <= Screen.width && p.y >= 0 && p.y <= Screen.height && size >= 1;
 	}
 
 	public static string State()
@@ -152,6 +154,7 @@ public static class Host
 		}
 		s += " objects: " + Engine.Objects.Count();
 		s += " tutorial: " + PlayerInventory.tutorialStage;
+		if (UICamera.selectedObject) s += " selected: " + UICamera.selectedObject.name;
 		if (BGM.instance) s += " music: " + BGM.instance.audio.volume.ToString("0.##", CultureInfo.InvariantCulture);
 		s += " sound: " + NGUITools.soundVolume.ToString("0.##", CultureInfo.InvariantCulture);
 		Object[] helpers = Object.FindObjectsOfType(typeof(MovementHelper));

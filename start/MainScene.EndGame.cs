@@ -80,9 +80,7 @@ public partial class MainScene
 			c.cullingMask &= ~(1 << Scenes.MagicBoxLayer);
 		GameObject stage = Scenes.Obj("MagicBoxStage", null, 0, -100, 0);
 		stage.layer = Scenes.MagicBoxLayer;
-		GameObject camObj = Scenes.Obj("MagicBoxCamera", stage.transform, 0, 0, 6);
-		camObj.transform.localRotation = Quaternion.Euler(0, 180, 0);
-		e.magicBoxCamera = camObj.AddComponent<Camera>();
+		e.magicBoxCamera = Scenes.Obj("MagicBoxCamera", stage.transform, 0, 0, -6).AddComponent<Camera>();
 		e.magicBoxCamera.cullingMask = 1 << Scenes.MagicBoxLayer;
 		e.magicBoxCamera.depth = 20;
 		e.magicBoxCamera.clearFlags = CameraClearFlags.Depth;
@@ -96,8 +94,9 @@ public partial class MainScene
 			e.magicBoxPrizes[i] = new SessionController._MagicBoxPrize { prize = magicBoxPrizes[i], relativeChance = 1 };
 	}
 
-	// A cube with a door on each face (its up axis the face's outward normal, its own kinematic
-	// body so that a ray names the door), the jack for "no prize", the prize plane and labels.
+	// A cube with a door on each face (its up axis points into the box, so that MagicBox turns a
+	// picked door to the camera; its own kinematic body, so that a ray names the door), the jack for
+	// "no prize", the prize plane and labels.
 	Transform MagicBoxAssembly()
 	{
 		GameObject root = Scenes.Obj("magic box assembly");
@@ -122,7 +121,7 @@ public partial class MainScene
 			foreach (GameObject g in new[] { door, slide })
 			{
 				g.transform.localRotation = q;
-				g.transform.localPosition = q * Vector3.up * 0.5f;
+				g.transform.localPosition = q * Vector3.down * 0.5f;
 			}
 			door.AddComponent<BoxCollider>().size = new Vector3(1, 0.1f, 1);
 			door.AddComponent<Rigidbody>().isKinematic = true;
@@ -280,8 +279,7 @@ public partial class MainScene
 		s.yesButton.AddComponent<UIButtonKeys>();
 		s.noButton.AddComponent<UIButtonKeys>();
 		s.popupButton = Toggle("sell missions popup toggle", popup);
-		Transform gem;
-		s.bottomGemsButton = GemCounter("sell missions gems", 0, -300, out gem);
+		s.bottomGemsButton = GemCounter("sell missions gems", 0, -300, out _);
 	}
 
 	// Three slots for the current missions: description with progress, icon and balls.
@@ -326,6 +324,7 @@ public partial class MainScene
 		return go.transform;
 	}
 
+	// A second trigger on a toggle: OnPress(true) hides the target.
 	static void HideOnPress(GameObject go, GameObject target)
 	{
 		UIButtonTween t = go.AddComponent<UIButtonTween>();

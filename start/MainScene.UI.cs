@@ -74,8 +74,10 @@ public partial class MainScene
 		landing = Scenes.Obj("Landing", ui);
 		title = Scenes.Label("title", landing.transform, "game title", 0, 200);
 		l.tapToBegin = Scenes.Label("tap to begin", landing.transform, "tap to begin", 0, -200);
-		l.startTrigger = Scenes.MessageButton("start trigger", landing.transform, starter, "GameStart");
-		l.startTrigger.transform.localPosition = new Vector3(0, 0, 10);
+		// The whole screen starts the run; it goes with the "tap to begin" label when that fades.
+		l.startTrigger = Scenes.MessageButton("start trigger", l.tapToBegin.transform, starter, "GameStart");
+		l.startTrigger.transform.localPosition = new Vector3(0, 200 / 30f, 10);
+		l.startTrigger.transform.localScale = new Vector3(1 / 30f, 1 / 30f, 1);
 		l.startTrigger.GetComponent<BoxCollider>().size = new Vector3(4000, 4000, 1);
 		startScript.startTrigger = l.startTrigger;
 
@@ -168,7 +170,7 @@ public partial class MainScene
 		GameObject hudToggle = Scenes.Obj("hud toggle", ui);
 		Scenes.Toggle(hudToggle, hud);
 		g.hudToggleButton = hudToggle;
-		session.pausing.pauseButton = Scenes.MessageButton("pause button", ui, session.gameObject, "PauseCommand", 560, 320, "pause");
+		session.pausing.pauseButton = Scenes.MessageButton("pause button", hud.transform, session.gameObject, "PauseCommand", 560, 320, "pause");
 		session.pausing.pauseButton.SetActive(false);
 
 		// The jump HUD: the button and fuel meter that Jump drives, shown by its HUD button's OnClick
@@ -304,7 +306,8 @@ public partial class MainScene
 		tc.to = Color.white;
 		tc.duration = 0.3f;
 		tc.enabled = false;
-		l.gameObject.SetActive(false);
+		// Active but transparent: the triggers' UIButtonTweens fade it in and out (they skip inactive targets).
+		l.color = tc.from;
 		return l.gameObject;
 	}
 

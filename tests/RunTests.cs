@@ -191,7 +191,6 @@ public class RunTests
 		Host.Show();
 
 		string state = Game.LastState(output.ToString());
-		System.IO.File.AppendAllText("/tmp/rt-j11.txt", state + " first " + (first == null) + " most " + mostSections + " at30 " + objectsAt30 + " tilesets " + string.Join(",", tilesets) + " static " + loudestStatic + " early " + obstacles.Where(p => p.Key <= 2).Average(p => p.Value) + " late " + obstacles.Where(p => p.Key >= 15).Average(p => p.Value) + "\n");
 		Assert.True(Game.Value(state, "section") >= 15);
 		Assert.True(first == null);
 		Assert.True(mostSections <= 5);

@@ -13,29 +13,29 @@ public class GarageTests
 	public void BrowseListsAndPreviewsOnTheGarageBot()
 	{
 		Start("i totalCoins 600");
-		string list = Do(Garage + "click __garage_pimpmybot_BUTTONKEYS; wait 1; show");
+		string list = InProcess.Do(Garage + "click __garage_pimpmybot_BUTTONKEYS; wait 1; show");
 		Assert.Contains("__item_1/name_text: top hat", list);
 		Assert.Contains("__item_1/price_text: 500", list);
 		Assert.Contains("__item_1/new_text: new", list);
 		Assert.Contains("__item_2/name_text: gold paint", list);
 		Assert.DoesNotContain("description_text", list);
-		Assert.True(Find("__item_1").localPosition.y > Find("__item_2").localPosition.y);
-		Assert.False(Find("top hat").renderer.enabled);
+		Assert.True(InProcess.Find("__item_1").localPosition.y > InProcess.Find("__item_2").localPosition.y);
+		Assert.False(InProcess.Find("top hat").renderer.enabled);
 
 		// the hat, then the paint (its button is below the hat's buy button)
-		string hat = Do("click preview_button_BUTTONKEYS; wait 1; show");
+		string hat = InProcess.Do("click preview_button_BUTTONKEYS; wait 1; show");
 		Assert.Contains("__item_1/description/description_text: A classy top hat.", hat);
 		Assert.Contains("__item_1/tap_to_preview: tap to close", hat);
-		Assert.True(Find("top hat").renderer.enabled);
-		Do("key DownArrow; key DownArrow; key Return; wait 1");
-		Assert.False(Find("top hat").renderer.enabled);
-		Assert.Equal("gold", Find("head").renderer.sharedMaterial.name);
+		Assert.True(InProcess.Find("top hat").renderer.enabled);
+		InProcess.Do("key DownArrow; key DownArrow; key Return; wait 1");
+		Assert.False(InProcess.Find("top hat").renderer.enabled);
+		Assert.Equal("gold", InProcess.Find("head").renderer.sharedMaterial.name);
 
-		Do("click garage back; wait 1");
-		Assert.Equal("bot body", Find("head").renderer.sharedMaterial.name);
+		InProcess.Do("click garage back; wait 1");
+		Assert.Equal("bot body", InProcess.Find("head").renderer.sharedMaterial.name);
 
 		// the hat was affordable when seen, the paint was not
-		string again = Do(Garage + "click __garage_list_back_pimpmybot_BUTTONKEYS; wait 1; click __garage_pimpmybot_BUTTONKEYS; wait 1; show");
+		string again = InProcess.Do(Garage + "click __garage_list_back_pimpmybot_BUTTONKEYS; wait 1; click __garage_pimpmybot_BUTTONKEYS; wait 1; show");
 		Assert.DoesNotContain("__item_1/new_text", again);
 		Assert.Contains("__item_2/new_text: new", again);
 	}
@@ -80,7 +80,7 @@ public class GarageTests
 	{
 		Start("s ownedDecorations Jump|FuelTank|Armor_Light|Armor_Heavy|Hat_Top", "s equippedDecorations 1=Hat_Top|4=FuelTank|5=Armor_Light");
 		// the fuel tank: unequip, equip (which equips the jump again); then the heavy armour
-		string tank = Do(Garage + "click __garage_upgrades_BUTTONKEYS; wait 1; key DownArrow; key Return; wait 1; show; " +
+		string tank = InProcess.Do(Garage + "click __garage_upgrades_BUTTONKEYS; wait 1; key DownArrow; key Return; wait 1; show; " +
 			"click buy_button; wait 1; show; click buy_button; wait 1; show; key DownArrow; key DownArrow; key Return; wait 1; click buy_button; wait 1; show");
 		string[] shows = tank.Split("state: ");
 		Assert.Contains("__item_11/description/buy_button/equip_button_text: unequip", shows[0]);
@@ -90,19 +90,19 @@ public class GarageTests
 		Assert.Contains("__item_13/description/buy_button/equip_button_text: unequip", shows[3]);
 		Assert.True(PlayerInventory.hasJump);
 
-		string run = Do("click garage back; click pulldown button; wait 1; click start trigger; wait 5; show");
+		string run = InProcess.Do("click garage back; click pulldown button; wait 1; click start trigger; wait 5; show");
 		Assert.Equal(2, Game.Value(Game.LastState(run), "lives"));
 		Assert.Equal(2, Game.Value(Game.LastState(run), "jumps"));
-		Assert.True(Find("top hat").renderer.enabled);
-		Assert.True(Find("heavy plate front").renderer.enabled);
-		Assert.False(Find("armor plate").renderer.enabled);
+		Assert.True(InProcess.Find("top hat").renderer.enabled);
+		Assert.True(InProcess.Find("heavy plate front").renderer.enabled);
+		Assert.False(InProcess.Find("armor plate").renderer.enabled);
 	}
 
 	[Fact]
 	public void GemPackAnswersUnpaidUnlessTheStorePays()
 	{
 		Start("i totalCoins 100");
-		string unpaid = Do(Garage + "click __garage_moregems_BUTTONKEYS; wait 1; click gem pack; show; wait 2; show");
+		string unpaid = InProcess.Do(Garage + "click __garage_moregems_BUTTONKEYS; wait 1; click gem pack; show; wait 2; show");
 		string[] shows = unpaid.Split("state: ");
 		Assert.Contains("please wait label: please wait...", shows[0]);
 		Assert.Contains("purchase error message: " + Prime31.IABPlugin.FailedAnswer, shows[1]);
@@ -111,7 +111,7 @@ public class GarageTests
 		Prime31.IABPlugin.answersPaid = true;
 		try
 		{
-			string paid = Do("click purchase ok; wait 1; click gem pack; wait 6; show");
+			string paid = InProcess.Do("click purchase ok; wait 1; click gem pack; wait 6; show");
 			Assert.DoesNotContain("purchase error message", paid);
 			Assert.Equal(5100, Game.Value(Game.LastState(paid), "total gems"));
 		}
@@ -138,32 +138,8 @@ public class GarageTests
 
 	// ---- in-process, to look at the bot and to make the billing stand-in pay ----
 
-	static StringBuilder output;
-
 	static void Start(params string[] prefs)
 	{
-		Engine.Reset();
-		PlayerPrefs.path = Game.SavedPrefs(prefs);
-		PlayerInventory.loaded = false;
-		GlobalController.showLandingScreen = true;
-		output = new StringBuilder();
-		Engine.Print = s => output.AppendLine(s);
-		Scenes.Register();
-		Application.LoadLevel("tribot");
-		Engine.Step();
-		Host.Execute("wait 1");
-	}
-
-	static string Do(string commands)
-	{
-		output.Clear();
-		foreach (string line in commands.Split("; "))
-			Host.Execute(line);
-		return output.ToString();
-	}
-
-	static Transform Find(string name)
-	{
-		return Engine.Objects.First(o => o.name == name).transform;
+		InProcess.Play(Game.SavedPrefs(prefs));
 	}
 }

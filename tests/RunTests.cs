@@ -50,33 +50,12 @@ public class RunTests
 
 	// ---- in-process: the main scene through start's own code ----
 
-	static StringBuilder output;
-
 	// A returning player's run (tutorial off) just landed, with the saved state given.
 	static BotController Play(params string[] prefs)
 	{
-		Engine.Reset();
-		PlayerPrefs.path = Game.SavedPrefs(prefs);
-		PlayerInventory.loaded = false;
-		GlobalController.showLandingScreen = true;
-		output = new StringBuilder();
-		Engine.Print = s => output.AppendLine(s);
-		Scenes.Register();
-		Application.LoadLevel("tribot");
-		Engine.Step();
-		Host.Execute("wait 1");
-		Host.Execute("click start trigger");
-		Host.Execute("wait 4.5");
+		InProcess.Play(Game.SavedPrefs(prefs));
+		InProcess.Do("click start trigger; wait 4.5");
 		return BotController.instance;
-	}
-
-	// Puts a copy of a track prefab on the road as TileGenerator does (lane x, row z).
-	static Transform Place(Transform prefab, float x, float z, float y = 0)
-	{
-		Transform t = TileGenerator.instance.PoolInstantiate(prefab);
-		t.position = new Vector3(x, y, z);
-		t.SendMessage("Reset", SendMessageOptions.DontRequireReceiver);
-		return t;
 	}
 
 	static void DriveTo(BotController bot, float z)
@@ -89,15 +68,15 @@ public class RunTests
 	{
 		BotController bot = Play("s ownedDecorations Armor_Light", "s equippedDecorations 5=Armor_Light");
 		Transform hole = TileGenerator.instance.desertTiles.holeTiles[0];
-		Place(hole, 1, 20);
-		Place(hole, 3, 26);
-		Place(hole, 5, 26);
+		InProcess.Place(hole, 1, 20);
+		InProcess.Place(hole, 3, 26);
+		InProcess.Place(hole, 5, 26);
 
 		DriveTo(bot, 21);
-		Assert.Contains("sound: one-hole bump", output.ToString());
+		Assert.Contains("sound: one-hole bump", InProcess.Output);
 		Assert.Equal(1, bot.lives);
 		DriveTo(bot, 27);
-		Assert.Contains("sound: two-or-more-holes bump", output.ToString());
+		Assert.Contains("sound: two-or-more-holes bump", InProcess.Output);
 		Assert.Equal(0, bot.lives);
 		Assert.Equal(GlobalController.GameState.Gameplay, GlobalController.gameState);
 	}
@@ -109,15 +88,15 @@ public class RunTests
 		Transform rock = TileGenerator.instance.desertTiles.obstacleProps[0];
 		Renderer plate = bot.GetComponentsInChildren<Renderer>().First(r => r.name == "armor plate");
 		Renderer head = bot.GetComponent<BotAnatomy>().head.renderer;
-		Place(rock, 3, 20);
-		Place(rock, 3, 22);
-		Place(rock, 3, 35);
+		InProcess.Place(rock, 3, 20);
+		InProcess.Place(rock, 3, 22);
+		InProcess.Place(rock, 3, 35);
 		Assert.True(plate.enabled);
 		DriveTo(bot, 19);
 		float speed = bot.speed;
 
 		DriveTo(bot, 20);
-		Assert.Contains("sound: obstacle hit", output.ToString());
+		Assert.Contains("sound: obstacle hit", InProcess.Output);
 		Assert.Equal(0, bot.lives);
 		Assert.False(plate.enabled);
 		Assert.True(bot.speed < speed);
@@ -129,12 +108,12 @@ public class RunTests
 			blinked |= !head.enabled;
 		}
 		Assert.True(blinked);
-		Assert.Single(Regex.Matches(output.ToString(), "obstacle hit"));
+		Assert.Single(Regex.Matches(InProcess.Output, "obstacle hit"));
 		DriveTo(bot, 30);
 		Assert.False(bot.invulnerable);
 		Assert.True(bot.speed > speed);
 		Host.Execute("wait 1");
-		Assert.Equal(2, Regex.Matches(output.ToString(), "obstacle hit").Count);
+		Assert.Equal(2, Regex.Matches(InProcess.Output, "obstacle hit").Count);
 		Assert.Equal(GlobalController.GameState.EndGame, GlobalController.gameState);
 	}
 
@@ -144,13 +123,13 @@ public class RunTests
 		BotController bot = Play();
 		TileGenerator track = TileGenerator.instance;
 		int boxes = PlayerInventory.magicBoxes;
-		Place(track.desertTiles.scrapFormations[0], 3, 15, 1);
-		Place(track.magicBoxPickup, 0, 22);
+		InProcess.Place(track.desertTiles.scrapFormations[0], 3, 15, 1);
+		InProcess.Place(track.magicBoxPickup, 0, 22);
 		DriveTo(bot, 25);
-		CritterController critter = Place(track.desertTiles.critter, 5, 28).GetComponent<CritterController>();
+		CritterController critter = InProcess.Place(track.desertTiles.critter, 5, 28).GetComponent<CritterController>();
 		DriveTo(bot, 28.6f);
 
-		string text = output.ToString();
+		string text = InProcess.Output;
 		Assert.Equal(5, Regex.Matches(text, "sound: get gem").Count);
 		Assert.Equal(5, bot.scrapMetal);
 		Assert.Contains("sound: get magic box", text);
@@ -175,7 +154,7 @@ public class RunTests
 		float loudestStatic = 0;
 		// A minute, then on until the music has changed biome (each change has a 1 in 4 chance
 		// of picking the same biome).
-		for (int frame = 1; frame <= 1800 || (frame <= 9000 && !Regex.IsMatch(output.ToString(), "sound: music (jungle|metal|concrete)")); frame++)
+		for (int frame = 1; frame <= 1800 || (frame <= 9000 && !Regex.IsMatch(InProcess.Output, "sound: music (jungle|metal|concrete)")); frame++)
 		{
 			Engine.Step();
 			tilesets.Add(track.currentTileset);
@@ -190,7 +169,7 @@ public class RunTests
 		}
 		Host.Show();
 
-		string state = Game.LastState(output.ToString());
+		string state = Game.LastState(InProcess.Output);
 		Assert.True(Game.Value(state, "section") >= 15);
 		Assert.True(first == null);
 		Assert.True(mostSections <= 5);

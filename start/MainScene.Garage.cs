@@ -99,6 +99,7 @@ public partial class MainScene
 
 		// The gem pack, bought through the Google billing plug-in, and its popups.
 		GameObject pack = Scenes.Button("gem pack", m, -150, 50, "5000 gems");
+		pack.AddComponent<UILastKey>(); // before its keys: notes the arrow that may land on a claimed (squashed) free offer
 		pack.AddComponent<UIButtonKeys>();
 		StoreKitPurchaseButton purchase = pack.AddComponent<StoreKitPurchaseButton>();
 		pack.AddComponent<AndroidIABPurchaseButton>().storeController = Scenes.Obj("AndroidIABController").AddComponent<AndroidIABController>();
@@ -179,6 +180,7 @@ public partial class MainScene
 	static GameObject GarageBackButton(string name, Transform parent, GameObject screen, float x, float y, string text)
 	{
 		GameObject go = Scenes.Button(name, parent, x, y, text);
+		go.AddComponent<UILastKey>();
 		go.AddComponent<UIButtonKeys>();
 		go.AddComponent<UIBackButtonKeys>();
 		Scenes.Toggle(go, screen);

@@ -34,6 +34,7 @@ public partial class MainScene
 		BuildGarage();
 		BuildTutorialUI();
 		BuildServices();
+		BuildMenuKeys();
 
 		// StartScript: the intro sequence from the landing camera to the run.
 		StartScript s = startScript;
@@ -116,6 +117,9 @@ public partial class MainScene
 		Volume(menu, VolumeControl.SoundType.Sound, "sound", -140);
 		Scenes.MessageButton("master reset", menu, session.gameObject, "MasterReset", 0, -200, "reset progress");
 		session.sellMissions.mainMenuBackButton = Scenes.Button("main menu back", menu, 0, -260, "back").AddComponent<UIButtonKeys>();
+		// Its back key is off (it never enters the back stack), but it wakes with the scene and so
+		// sets up the back-key manager that SessionController asks about.
+		session.sellMissions.mainMenuBackButton.gameObject.AddComponent<UIBackButtonKeys>().enabled = false;
 		session.sellMissions.mainMenuSellButton = Scenes.Button("main menu sell missions", menu, 0, -320, "sell missions").AddComponent<UIButtonKeys>();
 
 		// Quit confirmation: Back on the landing screen opens it, Back again or "no" closes it.
@@ -222,11 +226,15 @@ public partial class MainScene
 		pauseMenu = Scenes.Obj("pause menu", ui, 0, 0, -10);
 		Transform m = pauseMenu.transform;
 		Scenes.Label("paused", m, "paused", 0, 250);
-		Scenes.MessageButton("resume", m, session.gameObject, "PauseCommand", 0, 120, "resume");
-		Scenes.MessageButton("play again", m, session.gameObject, "PlayAgainFromPause", 0, 40, "play again");
-		Scenes.MessageButton("menu", m, session.gameObject, "BackToMenu", 0, -40, "menu");
+		GameObject resume = Scenes.MessageButton("resume", m, session.gameObject, "PauseCommand", 0, 120, "resume");
+		GameObject again = Scenes.MessageButton("play again", m, session.gameObject, "PlayAgainFromPause", 0, 40, "play again");
+		GameObject menu = Scenes.MessageButton("menu", m, session.gameObject, "BackToMenu", 0, -40, "menu");
 		p.pauseMissionsButtonKeys = Scenes.Button("__pause_missions_BUTTONKEYS", m, 0, -120, "missions").AddComponent<UIButtonKeys>();
+		Chain(false, resume, again, menu, p.pauseMissionsButtonKeys.gameObject);
+		// The missions list's back button: selected when the list opens, pressed by the Back key.
 		p.missionsBackButtonKeys = Scenes.Button("missions back", m, 0, -200, "back").AddComponent<UIButtonKeys>();
+		p.missionsBackButtonKeys.gameObject.AddComponent<UIBackButtonKeys>();
+		p.pauseMissionsButtonKeys.selectOnClick = p.missionsBackButtonKeys;
 		p.missionsBackButtonKeys.gameObject.SetActive(false);
 		GameObject receiver = Scenes.Obj("pause toggle", ui);
 		Scenes.Toggle(receiver, pauseMenu);
@@ -280,7 +288,9 @@ public partial class MainScene
 		TweenPosition bp = button.AddComponent<TweenPosition>();
 		bp.duration = 0.3f;
 		bp.enabled = false;
-		button.AddComponent<UIButtonKeys>();
+		// Key navigation only with a controller (the controller tutorial selects the button).
+		DisableButtonKeys keys = button.AddComponent<DisableButtonKeys>();
+		keys.disableOnAndroidPhone = keys.disableOnAndroidTablet = keys.keepEnabledIfUsingController = true;
 		t.tutorialButton = button.GetComponent<UIButton>();
 		t.ouyaLeftPrompt = Prompt(parent, "left prompt");
 		t.ouyaRightPrompt = Prompt(parent, "right prompt");
@@ -316,5 +326,52 @@ public partial class MainScene
 		UISprite s = Scenes.Sprite(name, parent, "mogaDpad");
 		s.gameObject.SetActive(false);
 		return s;
+	}
+
+	// Arrow-key neighbours (UIButtonKeys) of the landing pull-down, the end menu and the garage.
+	void BuildMenuKeys()
+	{
+		System.Func<Transform, string, GameObject> at = (t, path) => t.Find(path).gameObject;
+		Transform menu = pulldownMenu.transform;
+		GameObject tutorialOn = at(menu, "tutorial option/tutorial on"), helpersOn = at(menu, "helpers option/helpers on");
+		Chain(false, session.landing.garageButton, tutorialOn, helpersOn, at(menu, "music checkbox"), at(menu, "sound checkbox"),
+			at(menu, "master reset"), session.sellMissions.mainMenuBackButton.gameObject);
+		Chain(true, tutorialOn, at(menu, "tutorial option/tutorial off"));
+		Chain(true, helpersOn, at(menu, "helpers option/helpers off"));
+		session.sellMissions.mainMenuSellButton.selectOnDown = session.sellMissions.mainMenuBackButton; // SessionController links it above back
+		// End menu: play again and garage side by side (the sell-missions button goes above both), menu below.
+		SessionController._EndGame e = session.endGame;
+		GameObject endMenuButton = at(endMenu.transform, "end menu button");
+		Chain(true, e.playAgainButton, e.garageButton);
+		Chain(false, e.playAgainButton, endMenuButton);
+		Keys(e.garageButton).selectOnDown = Keys(endMenuButton);
+		// Garage: the buttons that open it select its first tab; the tabs and "more gems" in a column.
+		Transform tabs = garage.transform.Find("garage menu");
+		GameObject firstTab = at(tabs, "__garage_pimpmybot_BUTTONKEYS");
+		Chain(false, firstTab, at(tabs, "__garage_upgrades_BUTTONKEYS"), at(tabs, "__garage_utilities_BUTTONKEYS"), at(tabs, "__garage_moregems_BUTTONKEYS"));
+		Keys(session.landing.garageButton).selectOnClick = Keys(e.garageButton).selectOnClick = Keys(firstTab);
+		// More gems: the pack, the free offer and back in a column, the pack selected on opening; a claimed
+		// (squashed) offer passes on the key that led to it (UILastKey, Garage.cs).
+		Transform more = garage.transform.Find("more gems");
+		GameObject pack = at(more, "gem pack"), moreBack = at(more, "__garage_moreGems_back_BUTTONKEYS");
+		Chain(false, pack, at(more, "free offer"), moreBack);
+		Keys(at(tabs, "__garage_moregems_BUTTONKEYS")).selectOnClick = Keys(pack);
+	}
+
+	static UIButtonKeys Keys(GameObject go)
+	{
+		UIButtonKeys k = go.GetComponent<UIButtonKeys>();
+		return k != null ? k : go.AddComponent<UIButtonKeys>();
+	}
+
+	// Links buttons as neighbours: left to right when across, else top to bottom.
+	static void Chain(bool across, params GameObject[] buttons)
+	{
+		for (int i = 1; i < buttons.Length; i++)
+		{
+			UIButtonKeys a = Keys(buttons[i - 1]), b = Keys(buttons[i]);
+			if (across) { a.selectOnRight = b; b.selectOnLeft = a; }
+			else { a.selectOnDown = b; b.selectOnUp = a; }
+		}
 	}
 }

@@ -252,9 +252,10 @@ public class UIButtonKeys : MonoBehaviour
 		}
 	}
 
+	// The target of a click is selected even while it is still hidden (the click often shows it).
 	protected virtual void OnClick()
 	{
-		if (enabled && selectOnClick != null) Select(selectOnClick);
+		if (enabled && selectOnClick != null) UICamera.selectedObject = selectOnClick.gameObject;
 	}
 
 	protected void Select(UIButtonKeys next)

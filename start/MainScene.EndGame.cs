@@ -155,7 +155,7 @@ public partial class MainScene
 		e.missionCompleteProgressKey = "exp bar";
 		e.missionProgressLabelKey = "exp label";
 		Transform p = panel.transform;
-		Scenes.Label("level", p, "Tribot lv. 1", 0, 60);
+		Scenes.Label("level", p, "", 0, 60);
 		UISlider bar = Scenes.Obj("exp bar", p).AddComponent<UISlider>();
 		GameObject fill = Scenes.Obj("exp fill", bar.transform);
 		fill.transform.localScale = new Vector3(400, 20, 1);

@@ -1,4 +1,4 @@
-// The main scene "tribot": the objects the engine scene held, created in code with the game's own
+// The main scene (the one FadingSplash loads by name): the objects the engine scene held, created in code with the game's own
 // components wired as their inspector fields and the code's lookups expect. The parts live in
 // MainScene.*.cs: the bot (Bot), the track and its tile sets (Track), the user interface (UI).
 using UnityEngine;

@@ -1,5 +1,5 @@
 // The game's two scenes, built in code as the engine files held them: the splash, and the main
-// scene "tribot" that FadingSplash loads by name. Art is blank placeholders with names and sizes.
+// scene that FadingSplash loads by name. Art is blank placeholders with names and sizes.
 using System;
 using System.Collections.Generic;
 using System.Reflection;

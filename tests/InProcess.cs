@@ -20,7 +20,7 @@ public static class InProcess
 		output = new StringBuilder();
 		Engine.Print = s => output.AppendLine(s);
 		Scenes.Register();
-		Application.LoadLevel("tribot");
+		Application.LoadLevel(1);
 		Engine.Step();
 		return Do("wait 1");
 	}

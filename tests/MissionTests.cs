@@ -36,7 +36,7 @@ public class MissionTests
 		string[] shows = InProcess.Do("wait 12; show; " + Continue + "wait 6; show; " + Continue + "wait 2; show").Split("state: ");
 
 		Assert.Contains("mission complete top/completed mission/description: Run 300m in total", shows[0]);
-		Assert.Contains("level panel/level: Tribot lv. 2", shows[0]);
+		Assert.Matches("level panel/level: .* lv. 2", shows[0]);
 		Assert.Contains("level panel/you got: you got: 250", shows[0]);
 		Assert.Contains("missions_continue_button_BUTTONKEYS/Label: continue", shows[0]);
 		Assert.Equal(250, Game.Value("state: " + shows[1], "total gems"));

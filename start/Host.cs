@@ -41,9 +41,10 @@ public static class Host
 
 	static KeyCode Key(string name)
 	{
+		// A digit is checked first: Enum.TryParse would take "1" as the number 1, not Alpha1.
+		if (name.Length == 1 && char.IsDigit(name[0])) return KeyCode.Alpha0 + (name[0] - '0');
 		KeyCode k;
 		if (Enum.TryParse(name, true, out k)) return k;
-		if (name.Length == 1 && char.IsDigit(name[0])) return KeyCode.Alpha0 + (name[0] - '0');
 		throw new ArgumentException(name);
 	}
 

@@ -90,11 +90,6 @@ public static partial class Scenes
 		return go;
 	}
 
-	public static T Add<T>(GameObject go) where T : Component
-	{
-		return go.AddComponent<T>();
-	}
-
 	/// <summary>A UI root with its orthographic camera (UICamera) and a panel, on the GUI layer.</summary>
 	public static UIPanel UiRoot(string name, out Camera cam, float depth = 10)
 	{

@@ -186,6 +186,8 @@ public class PlayerInventory : MonoBehaviour
 		{
 			UndoCutCashIn();
 			Attach();
+			// A reloaded scene's sounds follow the saved choices too
+			VolumeControl.UpdateVolumes(true);
 		}
 	}
 

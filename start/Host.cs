@@ -60,6 +60,7 @@ public static class Host
 		}
 		UICamera.Tap(go);
 		Engine.Step();
+		Engine.Step();
 	}
 
 	static void Tap(Vector2 p)

@@ -31,6 +31,8 @@ public partial class MainScene
 		GemLabel(Scenes.Label("total gems", m, "0", 0, 20), Scenes.Sprite("gem icon total", m, "gem", 30, 30).transform);
 		e.playAgainButton = Scenes.MessageButton("end play again", m, session.gameObject, "PlayAgain", 0, -100, "play again");
 		e.playAgainButton.AddComponent<UIButtonKeys>();
+		// Play again closes the end menu, as the menu's other buttons do.
+		Scenes.Toggle(e.playAgainButton, endMenu);
 		e.garageButton = Scenes.Button("end garage", m, 0, -180, "garage");
 		e.garageButton.AddComponent<UIButtonKeys>();
 		Scenes.MessageButton("end menu button", m, session.gameObject, "BackToMenu", 0, -260, "menu");
@@ -271,7 +273,11 @@ public partial class MainScene
 		sellMessage.target = session.gameObject;
 		sellMessage.functionName = "SellMissions";
 		landingSell.AddComponent<DisableIfStillMissions>();
-		s.darkBgButton = Toggle("sell missions dark bg", Scenes.Sprite("sell missions dark", ui, "dark", 1280, 720).gameObject);
+		// The dark background keeps taps from the sell buttons behind the popup, as the global one does.
+		UISprite dark = Scenes.Sprite("sell missions dark", ui, "dark", 1280, 720);
+		dark.transform.localPosition = new Vector3(0, 0, -45);
+		dark.gameObject.AddComponent<BoxCollider>();
+		s.darkBgButton = Toggle("sell missions dark bg", dark.gameObject);
 		GameObject popup = Scenes.Obj("sell missions popup", ui, 0, 0, -50);
 		Scenes.Label("sell missions question", popup.transform, "No more missions! Sell them for " + s.gemsToGive + " gems and get new ones?", 0, 80);
 		s.yesButton = Scenes.MessageButton("sell missions yes", popup.transform, session.gameObject, "ShouldSellMissions", -100, -40, "yes");

@@ -107,6 +107,7 @@ public partial class MainScene
 		purchase.flyingGemsTarget = g.totalGemsLabel.transform;
 		GameObject bg = Scenes.Sprite("purchase bg", t, "dark", 1280, 720).gameObject;
 		bg.transform.localPosition = new Vector3(0, 0, -25);
+		bg.AddComponent<BoxCollider>(); // keeps taps from the gem pack behind the popups
 		purchase.bgButton = PopupToggle("purchase bg toggle", bg);
 		GameObject wait = Scenes.Obj("please wait", t, 0, 0, -35);
 		Scenes.Label("please wait label", wait.transform, "please wait...");

@@ -240,7 +240,7 @@ public partial class MainScene
 		Scenes.Toggle(receiver, pauseMenu);
 		p.messageReceiver = receiver;
 		p.messageToSend = "OnClick";
-		p.stuffToDisable = new Behaviour[0];
+		p.stuffToDisable = new Behaviour[] { bot.GetComponent<BotKeyboardInput>(), bot.GetComponent<BotTouchInput>(), bot.GetComponent<BotDiscreteInputs>(), bot.GetComponent<BotMOGAInput>() };
 	}
 
 	void BuildTutorialUI()

@@ -12,7 +12,6 @@ public partial class MainScene
 	public PlayerInventory inventory;
 	public SessionController session;
 	public StartScript startScript;
-	public VolumeControl musicControl, staticControl;
 
 	public void Build()
 	{
@@ -37,34 +36,9 @@ public partial class MainScene
 		sounds.table = new SoundTable._TableItem[keys.Length];
 		for (int i = 0; i < keys.Length; i++)
 			sounds.table[i] = new SoundTable._TableItem { key = keys[i], sound = Scenes.Clip(keys[i], 0.5f) };
-
-		// Menu music: BGM keeps it alive across loads; the music VolumeControl follows the option.
-		GameObject bgm = Scenes.Obj("BGM");
-		bgm.AddComponent<BGM>();
-		AudioSource music = bgm.AddComponent<AudioSource>();
-		music.clip = Scenes.Clip("music desert", 120);
-		music.loop = true;
-		music.playOnAwake = true;
-		musicControl = bgm.AddComponent<VolumeControl>();
-		musicControl.soundType = VolumeControl.SoundType.Music;
-		musicControl.sourcesToConsider = new[] { music };
-		AudioSource noise = bgm.AddComponent<AudioSource>();
-		noise.clip = Scenes.Clip("radio static", 10);
-		noise.loop = true;
-		noise.volume = 0;
-		noise.playOnAwake = true;
-		staticControl = bgm.AddComponent<VolumeControl>();
-		staticControl.soundType = VolumeControl.SoundType.Music;
-		staticControl.sourcesToConsider = new[] { noise };
-		staticControl.SetVolume(0, true);
-		MusicManager mm = bgm.AddComponent<MusicManager>();
-		mm.musicControl = musicControl;
-		mm.staticControl = staticControl;
-		TileGenerator.TileTheme[] themes = { TileGenerator.TileTheme.Desert, TileGenerator.TileTheme.Jungle,
-			TileGenerator.TileTheme.Concrete, TileGenerator.TileTheme.Metal, TileGenerator.TileTheme.Rail };
-		mm.songsByTheme = new MusicManager.MusicAndTheme[themes.Length];
-		for (int i = 0; i < themes.Length; i++)
-			mm.songsByTheme[i] = new MusicManager.MusicAndTheme { theme = themes[i], music = Scenes.Clip("music " + themes[i].ToString().ToLower(), 120) };
+		// The sound option reaches the pooled sources that SoundTable adds beside this one.
+		soundTable.AddComponent<AudioSource>().playOnAwake = false;
+		soundTable.AddComponent<VolumeControl>().soundType = VolumeControl.SoundType.Sound;
 
 		// Cameras: the landing camera looking at the bot from the front-side, the gameplay camera
 		// behind and above the road, the laptop screen camera, and the end-of-run kill camera.

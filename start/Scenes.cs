@@ -73,6 +73,34 @@ public static partial class Scenes
 		stretch.uiCamera = cam;
 		stretch.style = UIStretch.Style.Both;
 		splash.gameObject.AddComponent<FadingSplash>();
+
+		// Menu music, made once here: BGM keeps it alive across loads; the music VolumeControl follows the option.
+		GameObject bgm = Obj("BGM");
+		bgm.AddComponent<BGM>();
+		AudioSource music = bgm.AddComponent<AudioSource>();
+		music.clip = Clip("music desert", 120);
+		music.loop = true;
+		music.playOnAwake = true;
+		VolumeControl musicControl = bgm.AddComponent<VolumeControl>();
+		musicControl.soundType = VolumeControl.SoundType.Music;
+		musicControl.sourcesToConsider = new[] { music };
+		AudioSource noise = bgm.AddComponent<AudioSource>();
+		noise.clip = Clip("radio static", 10);
+		noise.loop = true;
+		noise.volume = 0;
+		noise.playOnAwake = true;
+		VolumeControl staticControl = bgm.AddComponent<VolumeControl>();
+		staticControl.soundType = VolumeControl.SoundType.Music;
+		staticControl.sourcesToConsider = new[] { noise };
+		staticControl.SetVolume(0, true);
+		MusicManager mm = bgm.AddComponent<MusicManager>();
+		mm.musicControl = musicControl;
+		mm.staticControl = staticControl;
+		TileGenerator.TileTheme[] themes = { TileGenerator.TileTheme.Desert, TileGenerator.TileTheme.Jungle,
+			TileGenerator.TileTheme.Concrete, TileGenerator.TileTheme.Metal, TileGenerator.TileTheme.Rail };
+		mm.songsByTheme = new MusicManager.MusicAndTheme[themes.Length];
+		for (int i = 0; i < themes.Length; i++)
+			mm.songsByTheme[i] = new MusicManager.MusicAndTheme { theme = themes[i], music = Clip("music " + themes[i].ToString().ToLower(), 120) };
 	}
 
 	// ---- helpers shared by the scene files ----

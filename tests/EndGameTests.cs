@@ -37,6 +37,22 @@ public class EndGameTests
 	}
 
 	[Fact]
+	public void PlayAgainClosesTheEndScreenAndTheNextGameOverShowsItsOwn()
+	{
+		InProcess.Play(Game.SavedPrefs());
+		InProcess.Do(Start);
+		InProcess.Crash(0);
+		string again = InProcess.Do("wait 3; click end play again; wait 2; show");
+		Assert.StartsWith("state: Gameplay", Game.LastState(again));
+		Assert.DoesNotContain("end menu", again);
+
+		InProcess.Crash(0);
+		string second = InProcess.Do("wait 3; show");
+		Assert.Contains("end menu/score: ", second);
+		Assert.Contains("end menu/end play again/Label: play again", second);
+	}
+
+	[Fact]
 	public void RepairKitRevivesTheRunWhereItEnded()
 	{
 		string prefs = Game.SavedPrefs("s ownedUtilities Repair=1");

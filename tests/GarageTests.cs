@@ -38,6 +38,10 @@ public class GarageTests
 		string again = InProcess.Do(Garage + "click __garage_list_back_pimpmybot_BUTTONKEYS; wait 1; click __garage_pimpmybot_BUTTONKEYS; wait 1; show");
 		Assert.DoesNotContain("__item_1/new_text", again);
 		Assert.Contains("__item_2/new_text: new", again);
+		// the refilled list's preview button opens and closes its own row
+		string closed = InProcess.Do("click preview_button_BUTTONKEYS; wait 1; click preview_button_BUTTONKEYS; wait 1; show");
+		Assert.Contains("__item_1/tap_to_preview: tap to preview", closed);
+		Assert.DoesNotContain("description_text", closed);
 	}
 
 	[Fact]
@@ -111,7 +115,9 @@ public class GarageTests
 		Prime31.IABPlugin.answersPaid = true;
 		try
 		{
-			string paid = InProcess.Do("click purchase ok; wait 1; click gem pack; wait 6; show");
+			InProcess.Do("click purchase ok; wait 1; click gem pack");
+			InProcess.TapOn("gem pack"); // behind "please wait"
+			string paid = InProcess.Do("wait 6; show");
 			Assert.DoesNotContain("purchase error message", paid);
 			Assert.Equal(5100, Game.Value(Game.LastState(paid), "total gems"));
 		}

@@ -9,7 +9,7 @@ public static class InProcess
 {
 	static StringBuilder output;
 
-	// The program started with these saved prefs, on its landing screen.
+	// The program started with these saved prefs, from the splash to its landing screen.
 	public static string Play(string prefs)
 	{
 		Engine.Reset();
@@ -20,8 +20,8 @@ public static class InProcess
 		output = new StringBuilder();
 		Engine.Print = s => output.AppendLine(s);
 		Scenes.Register();
-		Application.LoadLevel(1);
-		Engine.Step();
+		Application.LoadLevel(0);
+		for (int i = 0; i < 90 && Application.loadedLevel != 1; i++) Engine.Step();
 		return Do("wait 1");
 	}
 
@@ -31,6 +31,14 @@ public static class InProcess
 	public static Transform Find(string name)
 	{
 		return Engine.Objects.First(o => o.name == name).transform;
+	}
+
+	// A finger's tap where the named object is on screen, on whatever lies in front of it there.
+	public static string TapOn(string name)
+	{
+		Transform t = Find(name);
+		Vector3 p = NGUITools.FindCameraForLayer(t.gameObject.layer).WorldToScreenPoint(t.position);
+		return Do(string.Format(System.Globalization.CultureInfo.InvariantCulture, "tap {0} {1}", p.x, p.y));
 	}
 
 	// Runs start-program commands ("; " between them) and returns what they printed.

@@ -90,6 +90,18 @@ public class MissionTests
 	}
 
 	[Fact]
+	public void TheSellPopupKeepsTapsFromTheSellButtonBehindIt()
+	{
+		InProcess.Play(Game.SavedPrefs("s currentMissions 99|99|99", "s clearedMissions 1|2|3|4|5|6|7|8|9|10|11|12|13"));
+		InProcess.Do("wait 1; click pulldown button; wait 1; click main menu sell missions; wait 1");
+		InProcess.TapOn("main menu sell missions");
+		InProcess.TapOn("sell missions yes");
+		InProcess.Do("wait 5; " + Continue + "wait 3; show");
+
+		Assert.Equal(5000, Game.Value(Game.LastState(InProcess.Output), "total gems"));
+	}
+
+	[Fact]
 	public void BuyingAMissionInTheGarageCashesItIn()
 	{
 		// The first mission's item (the fifth utility) costs 250 per experience point: 500 for mission 5.

@@ -48,6 +48,18 @@ public class OptionsTests
 	}
 
 	[Fact]
+	public void SoundOffSilencesEffectsAndMusicOffLastsThroughAReload()
+	{
+		InProcess.Play(Game.SavedPrefs("i musicEnabled 0", "i soundEnabled 0"));
+		InProcess.Do("click start trigger; wait 6; click pause button; click play again; wait 6");
+
+		Assert.Single(UnityEngine.Object.FindObjectsOfType(typeof(BGM)));
+		Assert.Equal(0, BGM.instance.audio.volume, 3);
+		Assert.All(SoundTable.instance.GetComponents<UnityEngine.AudioSource>(), s => Assert.Equal(0, s.volume, 3));
+		Assert.Equal(0, BotController.instance.audio.volume, 3); // the motor
+	}
+
+	[Fact]
 	public void OptionsAreSavedAndHelpersAndTutorialFollowThem()
 	{
 		string prefs = Game.SavedPrefs();

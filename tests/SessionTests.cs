@@ -28,7 +28,7 @@ public class SessionTests
 	[Fact]
 	public void PauseFreezesAndResumeContinues()
 	{
-		string output = Game.Run(Start + "key Escape; wait 1; show; click resume; wait 1; show; app pause; app resume; show", Game.SavedPrefs());
+		string output = Game.Run(Start + "key Escape; wait 1; show; key LeftArrow; click resume; wait 1; show; app pause; app resume; show", Game.SavedPrefs());
 
 		string[] states = output.Split("state: ");
 		Assert.StartsWith("Paused timeScale: 0", states[1]);
@@ -36,6 +36,7 @@ public class SessionTests
 		Assert.StartsWith("Gameplay timeScale: 1", states[2]);
 		Assert.StartsWith("Paused timeScale: 0", states[3]);
 		Assert.True(Game.Value("state: " + states[2], "distance") > Game.Value("state: " + states[1], "distance"));
+		Assert.Equal(Game.Value("state: " + states[1], "wheels"), Game.Value("state: " + states[2], "wheels")); // no steering while paused
 	}
 
 	[Fact]

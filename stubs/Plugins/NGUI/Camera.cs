@@ -1,32 +1,23 @@
 // Stand-in for the NGUI 2.x add-on: UICamera, the event system on the UI cameras. Touches and the mouse are
-// ray-cast into the scene's colliders and become OnHover/OnPress/OnClick/OnDoubleClick/OnDrag/OnDrop messages on
-// the object hit; the selected object gets OnSelect, and keyboard/controller keys become OnKey or a click on it.
+// ray-cast into the scene's colliders and become OnHover/OnPress/OnClick messages on the object hit; the selected object gets OnSelect, and keyboard/controller keys become OnKey or a click on it.
 using System.Collections.Generic;
 using UnityEngine;
 
 public class UICamera : MonoBehaviour
 {
-	public enum ClickNotification { None, Always, BasedOnDelta }
+	public enum ClickNotification { None, Always }
 
 	// State of one finger, the mouse, or a simulated touch.
 	public class MouseOrTouch
 	{
 		public Vector2 pos;
 		public Vector2 delta;
-		public Vector2 totalDelta;
 		public GameObject current;
 		public GameObject pressed;
-		public GameObject dragged;
-		public float clickTime = -1000f;
 		public ClickNotification clickNotification = ClickNotification.Always;
-		public bool touchBegan = true;
-		public bool pressStarted;
-		public bool dragStarted;
 	}
 
 	public static UICamera current;
-	public static Vector2 lastTouchPosition = Vector2.zero;
-	public static RaycastHit lastHit;
 	public static MouseOrTouch currentTouch;
 	public static int currentTouchID = -1;
 	public static GameObject hoveredObject;
@@ -36,16 +27,10 @@ public class UICamera : MonoBehaviour
 	public bool useTouch = true;
 	public bool useKeyboard = true;
 	public bool useController = true;
-	public float mouseClickThreshold = 10f;
-	public float touchClickThreshold = 40f;
 	public KeyCode submitKey0 = KeyCode.Return;
 	public KeyCode submitKey1 = KeyCode.JoystickButton0;
 	public KeyCode cancelKey0 = KeyCode.Escape;
 	public KeyCode cancelKey1 = KeyCode.JoystickButton1;
-	public string horizontalAxisName = "Horizontal";
-	public string verticalAxisName = "Vertical";
-
-	const float DoubleClickTime = 0.25f;
 
 	static List<UICamera> mList = new List<UICamera>();
 	static GameObject mSel;
@@ -54,6 +39,8 @@ public class UICamera : MonoBehaviour
 	static MouseOrTouch mMouse = new MouseOrTouch();
 	static MouseOrTouch mController = new MouseOrTouch();
 	static MouseOrTouch mTap = new MouseOrTouch();
+	static GameObject mTapTarget;
+	static bool mTapPressed;
 	static Dictionary<int, MouseOrTouch> mTouches = new Dictionary<int, MouseOrTouch>();
 
 	Camera mCam;
@@ -107,6 +94,7 @@ public class UICamera : MonoBehaviour
 		mList.RemoveAll(c => c == null);
 		current = this;
 		if (useKeyboard || useController) ProcessKeys();
+		if (mTapTarget != null) ProcessTap();
 		if (useTouch && Input.touchCount > 0) ProcessTouches();
 		else if (useMouse) ProcessMouse();
 		current = null;
@@ -146,15 +134,6 @@ public class UICamera : MonoBehaviour
 			}
 			bool pressed = t.phase == TouchPhase.Began;
 			bool unpressed = t.phase == TouchPhase.Ended || t.phase == TouchPhase.Canceled;
-			if (pressed)
-			{
-				touch.pos = t.position;
-				touch.totalDelta = Vector2.zero;
-			}
-			touch.delta = t.position - touch.pos;
-			touch.pos = t.position;
-			touch.totalDelta += touch.delta;
-			lastTouchPosition = t.position;
 
 			currentTouchID = t.fingerId;
 			currentTouch = touch;
@@ -171,12 +150,9 @@ public class UICamera : MonoBehaviour
 		Vector2 pos = Input.mousePosition;
 		bool pressed = Input.GetMouseButtonDown(0);
 		bool unpressed = Input.GetMouseButtonUp(0);
-		if (pressed) mMouse.totalDelta = Vector2.zero;
 		mMouse.delta = pos - mMouse.pos;
 		mMouse.pos = pos;
-		mMouse.totalDelta += mMouse.delta;
 		if (!pressed && !unpressed && mMouse.pressed == null && mMouse.delta.sqrMagnitude <= 0f) return;
-		lastTouchPosition = pos;
 
 		currentTouchID = -1;
 		currentTouch = mMouse;
@@ -209,7 +185,6 @@ public class UICamera : MonoBehaviour
 			RaycastHit hit;
 			if (Physics.Raycast(ray, out hit, Mathf.Infinity, mask))
 			{
-				lastHit = hit;
 				current = ui;
 				return hit.collider.gameObject;
 			}
@@ -217,9 +192,8 @@ public class UICamera : MonoBehaviour
 		return null;
 	}
 
-	// Press, drag and release of currentTouch, as NGUI 2.x: a press sends OnPress(true) to the object under the
-	// touch and selects it; a release sends OnPress(false), then OnClick (and OnDoubleClick for a quick second
-	// click) when the touch is still over the pressed object, else OnDrop to the object under it.
+	// Press and release of currentTouch, as NGUI 2.x: a press sends OnPress(true) to the object under the touch
+	// and selects it; a release sends OnPress(false), then OnClick when the touch is still over the pressed object.
 	public void ProcessTouch(bool pressed, bool unpressed)
 	{
 		UICamera previous = current;
@@ -235,79 +209,52 @@ public class UICamera : MonoBehaviour
 
 		if (pressed)
 		{
-			touch.pressStarted = true;
 			touch.pressed = touch.current;
-			touch.dragged = touch.current;
 			touch.clickNotification = ClickNotification.Always;
-			touch.totalDelta = Vector2.zero;
-			touch.dragStarted = false;
 			Notify(touch.pressed, "OnPress", true);
 			selectedObject = touch.pressed;
-		}
-		else if (touch.pressed != null && touch.delta.sqrMagnitude > 0f)
-		{
-			touch.dragStarted = true;
-			Notify(touch.pressed, "OnDrag", touch.delta);
 		}
 
 		if (unpressed)
 		{
-			touch.pressStarted = false;
 			GameObject go = touch.pressed;
 			if (go != null)
 			{
 				Notify(go, "OnPress", false);
-				if (touch.current == go)
-				{
-					if (touch.clickNotification != ClickNotification.None)
-					{
-						float now = Time.realtimeSinceStartup;
-						Notify(go, "OnClick", null);
-						if (touch.clickTime + DoubleClickTime > now) Notify(go, "OnDoubleClick", null);
-						touch.clickTime = now;
-					}
-				}
-				else if (touch.current != null) Notify(touch.current, "OnDrop", go);
+				if (touch.current == go && touch.clickNotification != ClickNotification.None) Notify(go, "OnClick", null);
 			}
 			touch.pressed = null;
-			touch.dragged = null;
-			touch.dragStarted = false;
 		}
 	}
 
-	// Host-side helper: a finger tap on go (OnPress true, OnPress false, OnClick), through ProcessTouch. A finger
-	// cannot reach an inactive object, one whose collider is off, or one scaled down to less than a pixel (as NGUI
-	// hides items); such a tap lands on nothing.
+	// Host-side helper: a finger tap on go (OnPress true, OnPress false, OnClick). It arrives as a finger's does,
+	// within UICamera's input handling: pressed in the next frame, released in the one after. A finger cannot
+	// reach an inactive object, one whose collider is off, or one scaled down to less than a pixel (as NGUI hides
+	// items); such a tap lands on nothing.
 	public static void Tap(GameObject go)
 	{
-		bool reachable = go != null && go.activeInHierarchy && (go.collider == null || go.collider.enabled);
-		UICamera cam = go != null ? NGUITools.FindInParents<UICamera>(go) : null;
-		if (cam == null && go != null)
-		{
-			Camera c = NGUITools.FindCameraForLayer(go.layer);
-			if (c != null) cam = c.GetComponent<UICamera>();
-		}
-		if (cam == null) cam = mList.Find(c => c != null);
-		if (reachable && go.collider != null && cam != null)
+		mTapTarget = go;
+		mTapPressed = false;
+	}
+
+	void ProcessTap()
+	{
+		GameObject go = mTapTarget;
+		bool reachable = go.activeInHierarchy && (go.collider == null || go.collider.enabled);
+		Camera c = NGUITools.FindCameraForLayer(go.layer);
+		if (reachable && go.collider != null && c != null)
 		{
 			Bounds b = go.collider.bounds;
-			Vector3 size = cam.cachedCamera.WorldToScreenPoint(b.max) - cam.cachedCamera.WorldToScreenPoint(b.min);
+			Vector3 size = c.WorldToScreenPoint(b.max) - c.WorldToScreenPoint(b.min);
 			reachable = Mathf.Abs(size.x) >= 1f && Mathf.Abs(size.y) >= 1f;
 		}
-
-		MouseOrTouch previousTouch = currentTouch;
-		int previousID = currentTouchID;
-		UICamera previousCam = current;
 		currentTouchID = -50;
 		currentTouch = mTap;
-		mTap.delta = Vector2.zero;
 		mTap.current = reachable ? go : null;
-		current = cam;
-		DoProcessTouch(true, false);
-		DoProcessTouch(false, true);
+		DoProcessTouch(!mTapPressed, mTapPressed);
+		if (mTapPressed) mTapTarget = null;
+		mTapPressed = !mTapPressed;
 		mTap.current = null;
-		currentTouch = previousTouch;
-		currentTouchID = previousID;
-		current = previousCam;
+		currentTouch = null;
 	}
 }

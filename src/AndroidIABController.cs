@@ -11,7 +11,7 @@ public class AndroidIABController : MonoBehaviour {
 		StoreKitPurchaseButton button = FindButton(productId);
 
 		Prime31.IABPlugin.purchaseProduct(productId, delegate(bool paid, string message) {
-			if(button != null) button.TransactionDone(!paid, message);
+			button.TransactionDone(!paid, message);
 		});
 	}
 

@@ -48,7 +48,7 @@ public class MOGAController : MonoBehaviour
 	
 	public const int ACTION_VERSION_MOGA = 0;
 	public const int ACTION_VERSION_MOGAPRO = 1;
-	public static class ModelType { public const int MOGA = ACTION_VERSION_MOGA; public const int MOGA_Pro = ACTION_VERSION_MOGAPRO; }
+	public static class ModelType { public const int MOGA_Pro = ACTION_VERSION_MOGAPRO; }
 	
 	public const int INFO_KNOWN_DEVICE_COUNT = 1;
 	public const int INFO_ACTIVE_DEVICE_COUNT = 2;

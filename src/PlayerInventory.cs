@@ -20,7 +20,7 @@ public class PlayerInventory : MonoBehaviour
 
 	public Transform decorationsRoot;
 	public Transform missionsRoot;
-	// Cloned for each flying gem; a bare object is used when none is set
+	// Cloned for each flying gem
 	public Transform flyingGemPrefab;
 	public float gemFlightTime = 0.5f;
 	// Gems promised by the "slowly" methods and not yet counted in
@@ -168,7 +168,7 @@ public class PlayerInventory : MonoBehaviour
 	{
 		get
 		{
-			int count = instance != null ? Mathf.Min(instance.expPerLevel.Length, instance.cashPerLevel.Length) : 1;
+			int count = Mathf.Min(instance.expPerLevel.Length, instance.cashPerLevel.Length);
 			return Mathf.Clamp(currentLevel - 1, 0, Mathf.Max(count - 1, 0));
 		}
 	}
@@ -307,14 +307,12 @@ public class PlayerInventory : MonoBehaviour
 		decorationsByType = new Dictionary<BotDecoration.StoreCategory, List<BotDecoration>>();
 		foreach (BotDecoration.StoreCategory category in System.Enum.GetValues(typeof(BotDecoration.StoreCategory)))
 			decorationsByType[category] = new List<BotDecoration>();
-		if (decorationsRoot != null)
-			foreach (BotDecoration d in decorationsRoot.GetComponentsInChildren<BotDecoration>(true))
-				decorationsByType[d.storeCategory].Add(d);
+		foreach (BotDecoration d in decorationsRoot.GetComponentsInChildren<BotDecoration>(true))
+			decorationsByType[d.storeCategory].Add(d);
 
 		missionsById = new Dictionary<int, Mission>();
-		if (missionsRoot != null)
-			foreach (Mission m in missionsRoot.GetComponentsInChildren<Mission>(true))
-				missionsById[m.id] = m;
+		foreach (Mission m in missionsRoot.GetComponentsInChildren<Mission>(true))
+			missionsById[m.id] = m;
 	}
 
 	// Ties the loaded state to the scene's catalogue: equipped items become its objects, every
@@ -430,8 +428,7 @@ public class PlayerInventory : MonoBehaviour
 
 	Transform PlayerRoot()
 	{
-		if (decorationsRoot != null) return decorationsRoot;
-		return BotController.instance != null ? BotController.instance.transform : transform;
+		return decorationsRoot;
 	}
 
 	public static BotDecoration FindDecoration(Component root, string decorationName)
@@ -585,9 +582,9 @@ public class PlayerInventory : MonoBehaviour
 
 	Transform MakeGem(Transform parent)
 	{
-		Transform gem = flyingGemPrefab != null ? Instantiate(flyingGemPrefab) as Transform : new GameObject("flying gem").transform;
+		Transform gem = Instantiate(flyingGemPrefab) as Transform;
 		gem.parent = parent;
-		if (flyingGemPrefab != null) gem.localScale = flyingGemPrefab.localScale;
+		gem.localScale = flyingGemPrefab.localScale;
 		return gem;
 	}
 

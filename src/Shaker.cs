@@ -36,9 +36,6 @@ public static class Shaker
 
 	static WorkingShake Run( MonoBehaviour owner, ShakeParams shakeParams, bool fadeOut )
 	{
-		if( shakeParams == null )
-			shakeParams = new ShakeParams();
-
 		WorkingShake shake = new WorkingShake();
 		shake.currentAmplitude = shakeParams.amplitude;
 		owner.StartCoroutine( ShakeCR( shakeParams, shake, fadeOut ) );

@@ -11,10 +11,10 @@ public class UIButtonEnable : MonoBehaviour {
 	public Action action = Action.Toggle;
 
 	void OnClick(){
-		if(!enabled || objects == null) return;
+		if(!enabled) return;
 
 		foreach(GameObject obj in objects){
-			if(obj != null && action == Action.Toggle) NGUITools.SetActive(obj, !obj.active);
+			if(action == Action.Toggle) NGUITools.SetActive(obj, !obj.active);
 		}
 	}
 }

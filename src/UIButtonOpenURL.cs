@@ -8,6 +8,6 @@ public class UIButtonOpenURL : MonoBehaviour {
 	public string url;
 
 	void OnClick(){
-		if(enabled && !string.IsNullOrEmpty(url)) Application.OpenURL(url);
+		if(enabled) Application.OpenURL(url);
 	}
 }

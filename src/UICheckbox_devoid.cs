@@ -1,5 +1,5 @@
 /*
- * deVoid's copy of NGUI's checkbox. A click flips isChecked; checkboxes under the same
+ * A copy of NGUI's checkbox. A click flips isChecked; checkboxes under the same
  * radioButtonRoot act as one group, so checking one unchecks the others and a click does not
  * uncheck a checked one (setting isChecked from code does). Each change of state shows or hides
  * checkSprite and sends functionName (no argument) to eventReceiver. Unlike the stock one, Start
@@ -7,7 +7,6 @@
  */
 using UnityEngine;
 
-[AddComponentMenu("NGUI/Interaction/Checkbox (deVoid)")]
 public class UICheckbox_devoid : MonoBehaviour
 {
 	public UISprite checkSprite;

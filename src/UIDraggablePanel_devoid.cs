@@ -1,15 +1,14 @@
 /*
- * deVoid's copy of NGUI's draggable panel, reduced to what the garage lists use. It scrolls the
+ * A copy of NGUI's draggable panel, reduced to what the garage lists use. It scrolls the
  * clipped UIPanel on its object: the panel's transform moves and its clip range moves back by the
  * same amount, so the clip area stays where it is while the content slides under it.
  * RestrictWithinBounds pulls the content back so it fills the clip area (lists shorter than the
- * area keep to its top-left). EnsureVisible (deVoid's addition) scrolls so the given bounds, in the
+ * area keep to its top-left). EnsureVisible (an addition) scrolls so the given bounds, in the
  * panel's space, lie inside the clip area, their top-left first when they do not fit. Moves that
  * are not instant spring there over real time, so they also run while the game is paused.
  */
 using UnityEngine;
 
-[AddComponentMenu("NGUI/Interaction/Draggable Panel (deVoid)")]
 [RequireComponent(typeof(UIPanel))]
 public class UIDraggablePanel_devoid : IgnoreTimeScale
 {

@@ -1,7 +1,7 @@
 // Stand-in for the iTween add-on: iTween.Hash and the MoveTo/MoveBy/ScaleTo/ScaleFrom/ScaleBy/RotateBy/Stop calls.
-// Each running tween is one iTween component on its target. Tweens run in scaled game time (Time.deltaTime)
-// unless "ignoretimescale" is set; on completion the final value is set exactly, "oncomplete" is sent and the
-// component removes itself. A newer tween replaces a running older one of the same kind (move, scale, rotate).
+// Each running tween is one iTween component on its target. Tweens run in scaled game time (Time.deltaTime); on
+// completion the final value is set exactly, "oncomplete" is sent and the component removes itself. A newer
+// tween replaces a running older one of the same kind (move, scale, rotate).
 using System;
 using System.Collections;
 using UnityEngine;
@@ -10,12 +10,7 @@ public class iTween : MonoBehaviour
 {
 	public enum EaseType
 	{
-		easeInQuad, easeOutQuad, easeInOutQuad, easeInCubic, easeOutCubic, easeInOutCubic,
-		easeInQuart, easeOutQuart, easeInOutQuart, easeInQuint, easeOutQuint, easeInOutQuint,
-		easeInSine, easeOutSine, easeInOutSine, easeInExpo, easeOutExpo, easeInOutExpo,
-		easeInCirc, easeOutCirc, easeInOutCirc, linear, spring,
-		easeInBounce, easeOutBounce, easeInOutBounce, easeInBack, easeOutBack, easeInOutBack,
-		easeInElastic, easeOutElastic, easeInOutElastic, punch,
+		easeInQuad, easeInOutQuad, easeInSine, easeOutExpo, easeInBack, easeOutElastic,
 	}
 
 	enum Kind { MoveTo, MoveBy, ScaleTo, RotateBy }
@@ -30,15 +25,12 @@ public class iTween : MonoBehaviour
 	float mDelay;
 	EaseType mEase;
 	bool mLocal;
-	bool mRealTime;
-	string mOnStart, mOnComplete;
-	GameObject mOnStartTarget, mOnCompleteTarget;
-	object mOnStartParams, mOnCompleteParams;
+	string mOnComplete;
+	GameObject mOnCompleteTarget;
 
 	bool mLaunched;
 	bool mStopped;
 	float mElapsed;
-	float mLastReal = -1f;
 	float mApplied;
 
 	Vector3 mFrom, mTo;          // start and end values of MoveTo / ScaleTo / ScaleFrom / ScaleBy
@@ -49,11 +41,6 @@ public class iTween : MonoBehaviour
 	public static Hashtable Hash(params object[] args)
 	{
 		Hashtable table = new Hashtable(args.Length / 2);
-		if (args.Length % 2 != 0)
-		{
-			Debug.LogError("iTween Error: Hash requires an even number of arguments!");
-			return null;
-		}
 		for (int i = 0; i < args.Length - 1; i += 2) table[args[i]] = args[i + 1];
 		return table;
 	}
@@ -70,19 +57,6 @@ public class iTween : MonoBehaviour
 		else if (pos is Vector3) tw.mTo = (Vector3)pos;
 		object path = args["path"];
 		if (path is Vector3[]) tw.mPath = (Vector3[])path;
-		else if (path is Transform[])
-		{
-			Transform[] ts = (Transform[])path;
-			tw.mPath = new Vector3[ts.Length];
-			for (int i = 0; i < ts.Length; i++) tw.mPath[i] = ts[i].position;
-		}
-		if (args.Contains("speed") && !args.Contains("time"))
-		{
-			float speed = ToFloat(args["speed"], 1f);
-			Vector3 start = tw.mLocal ? target.transform.localPosition : target.transform.position;
-			float length = tw.mPath != null ? PathLength(start, tw.mPath) : Vector3.Distance(start, tw.mTo);
-			tw.mTime = speed > 0f ? length / speed : 0f;
-		}
 	}
 
 	public static void MoveBy(GameObject target, Vector3 amount, float time) { MoveBy(target, Hash("amount", amount, "time", time)); }
@@ -153,13 +127,8 @@ public class iTween : MonoBehaviour
 		tw.mDelay = ToFloat(args["delay"], 0f);
 		tw.mEase = ToEase(args["easetype"]);
 		tw.mLocal = args["islocal"] is bool && (bool)args["islocal"];
-		tw.mRealTime = args["ignoretimescale"] is bool && (bool)args["ignoretimescale"];
-		tw.mOnStart = args["onstart"] as string;
-		tw.mOnStartTarget = args["onstarttarget"] as GameObject;
-		tw.mOnStartParams = args["onstartparams"];
 		tw.mOnComplete = args["oncomplete"] as string;
 		tw.mOnCompleteTarget = args["oncompletetarget"] as GameObject;
-		tw.mOnCompleteParams = args["oncompleteparams"];
 		return tw;
 	}
 
@@ -180,7 +149,7 @@ public class iTween : MonoBehaviour
 			Dispose();
 			return;
 		}
-		float dt = mRealTime ? RealDelta() : Time.deltaTime;
+		float dt = Time.deltaTime;
 
 		if (!isRunning)
 		{
@@ -194,14 +163,6 @@ public class iTween : MonoBehaviour
 		float t = mTime > 0f ? Mathf.Clamp01(mElapsed / mTime) : 1f;
 		Apply(t >= 1f ? 1f : Ease(mEase, t));
 		if (t >= 1f) Complete();
-	}
-
-	float RealDelta()
-	{
-		float now = Time.realtimeSinceStartup;
-		float dt = mLastReal < 0f ? 0f : now - mLastReal;
-		mLastReal = now;
-		return dt;
 	}
 
 	void Begin()
@@ -234,7 +195,6 @@ public class iTween : MonoBehaviour
 				mFrom = tr.localScale;
 				break;
 		}
-		Send(mOnStart, mOnStartTarget, mOnStartParams);
 	}
 
 	// Puts the object at progress p (0 = start, 1 = end; easing may go beyond that range).
@@ -265,14 +225,14 @@ public class iTween : MonoBehaviour
 	void Complete()
 	{
 		Dispose();
-		Send(mOnComplete, mOnCompleteTarget, mOnCompleteParams);
+		Send(mOnComplete, mOnCompleteTarget);
 	}
 
-	void Send(string message, GameObject target, object param)
+	void Send(string message, GameObject target)
 	{
 		if (string.IsNullOrEmpty(message)) return;
 		if (target == null) target = gameObject;
-		target.SendMessage(message, param, SendMessageOptions.DontRequireReceiver);
+		target.SendMessage(message, null, SendMessageOptions.DontRequireReceiver);
 	}
 
 	static Vector3 PointOnPath(Vector3[] path, float p)
@@ -343,38 +303,12 @@ public class iTween : MonoBehaviour
 	{
 		switch (ease)
 		{
-			case EaseType.linear: return t;
 			case EaseType.easeInQuad: return Easing.InPow(t, 2);
-			case EaseType.easeOutQuad: return Easing.OutPow(t, 2);
 			case EaseType.easeInOutQuad: return Easing.InOutPow(t, 2);
-			case EaseType.easeInCubic: return Easing.InPow(t, 3);
-			case EaseType.easeOutCubic: return Easing.OutPow(t, 3);
-			case EaseType.easeInOutCubic: return Easing.InOutPow(t, 3);
-			case EaseType.easeInQuart: return Easing.InPow(t, 4);
-			case EaseType.easeOutQuart: return Easing.OutPow(t, 4);
-			case EaseType.easeInOutQuart: return Easing.InOutPow(t, 4);
-			case EaseType.easeInQuint: return Easing.InPow(t, 5);
-			case EaseType.easeOutQuint: return Easing.OutPow(t, 5);
-			case EaseType.easeInOutQuint: return Easing.InOutPow(t, 5);
 			case EaseType.easeInSine: return Easing.InSine(t);
-			case EaseType.easeOutSine: return Easing.OutSine(t);
-			case EaseType.easeInOutSine: return Easing.InOutSine(t);
-			case EaseType.easeInExpo: return Easing.InExpo(t);
 			case EaseType.easeOutExpo: return Easing.OutExpo(t);
-			case EaseType.easeInOutExpo: return Easing.InOutExpo(t);
-			case EaseType.easeInCirc: return Easing.InCirc(t);
-			case EaseType.easeOutCirc: return Easing.OutCirc(t);
-			case EaseType.easeInOutCirc: return Easing.InOutCirc(t);
-			case EaseType.spring: return Easing.Spring(t);
-			case EaseType.easeInBounce: return Easing.InBounce(t);
-			case EaseType.easeOutBounce: return Easing.OutBounce(t);
-			case EaseType.easeInOutBounce: return Easing.InOutBounce(t);
 			case EaseType.easeInBack: return Easing.InBack(t);
-			case EaseType.easeOutBack: return Easing.OutBack(t);
-			case EaseType.easeInOutBack: return Easing.InOutBack(t);
-			case EaseType.easeInElastic: return Easing.InElastic(t);
 			case EaseType.easeOutElastic: return Easing.OutElastic(t);
-			case EaseType.easeInOutElastic: return Easing.InOutElastic(t);
 			default: return t;
 		}
 	}

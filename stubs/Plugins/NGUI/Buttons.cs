@@ -1,5 +1,5 @@
 // Stand-in for the NGUI 2.x add-on: the button scripts that react to UICamera's events (OnHover, OnPress, OnClick,
-// OnSelect, OnKey): UIButtonColor, UIButton, UIButtonMessage, UIButtonTween, UIButtonKeys.
+// OnKey): UIButtonColor, UIButton, UIButtonMessage, UIButtonTween, UIButtonKeys.
 using UnityEngine;
 using AnimationOrTween;
 
@@ -88,7 +88,7 @@ public class UIButton : UIButtonColor
 // Sends functionName (with the button's GameObject as argument) to target when the trigger event arrives.
 public class UIButtonMessage : MonoBehaviour
 {
-	public enum Trigger { OnClick, OnMouseOver, OnMouseOut, OnPress, OnRelease, OnDoubleClick }
+	public enum Trigger { OnClick, OnMouseOver, OnMouseOut }
 
 	public GameObject target;
 	public string functionName;
@@ -100,14 +100,7 @@ public class UIButtonMessage : MonoBehaviour
 		if (enabled && ((isOver && trigger == Trigger.OnMouseOver) || (!isOver && trigger == Trigger.OnMouseOut))) Send();
 	}
 
-	void OnPress(bool isPressed)
-	{
-		if (enabled && ((isPressed && trigger == Trigger.OnPress) || (!isPressed && trigger == Trigger.OnRelease))) Send();
-	}
-
 	void OnClick() { if (enabled && trigger == Trigger.OnClick) Send(); }
-
-	void OnDoubleClick() { if (enabled && trigger == Trigger.OnDoubleClick) Send(); }
 
 	void Send()
 	{
@@ -155,22 +148,6 @@ public class UIButtonTween : MonoBehaviour
 	}
 
 	void OnClick() { if (enabled && trigger == Trigger.OnClick) Play(true); }
-
-	void OnDoubleClick() { if (enabled && trigger == Trigger.OnDoubleClick) Play(true); }
-
-	void OnSelect(bool isSelected)
-	{
-		if (!enabled) return;
-		if (trigger == Trigger.OnSelect) Play(isSelected);
-		else if ((trigger == Trigger.OnSelectTrue && isSelected) || (trigger == Trigger.OnSelectFalse && !isSelected)) Play(true);
-	}
-
-	void OnActivate(bool isActive)
-	{
-		if (!enabled) return;
-		if (trigger == Trigger.OnActivate) Play(isActive);
-		else if ((trigger == Trigger.OnActivateTrue && isActive) || (trigger == Trigger.OnActivateFalse && !isActive)) Play(true);
-	}
 
 	void Update()
 	{

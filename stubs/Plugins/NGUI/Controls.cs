@@ -69,7 +69,7 @@ public class UICheckbox : MonoBehaviour
 
 public class UISlider : IgnoreTimeScale
 {
-	public enum Direction { Horizontal, Vertical }
+	public enum Direction { Horizontal }
 
 	public static UISlider current;
 

@@ -54,7 +54,6 @@ public class UIAnchor : MonoBehaviour
 
 	public Camera uiCamera;
 	public Side side = Side.Center;
-	public bool halfPixelOffset = true;
 	public Vector2 relativeOffset = Vector2.zero;
 
 	void Start()
@@ -89,7 +88,7 @@ public class UIAnchor : MonoBehaviour
 
 public class UITable : MonoBehaviour
 {
-	public enum Direction { Down, Up }
+	public enum Direction { Down }
 
 	public int columns = 0;
 	public Direction direction = Direction.Down;

@@ -4,7 +4,7 @@ using UnityEngine;
 
 public class UIDrawCall
 {
-	public enum Clipping { None, HardClip, AlphaClip, SoftClip }
+	public enum Clipping { None, SoftClip }
 }
 
 public class UIPanel : MonoBehaviour
@@ -14,12 +14,9 @@ public class UIPanel : MonoBehaviour
 	public UIDrawCall.Clipping clipping = UIDrawCall.Clipping.None;
 	public Vector4 clipRange = Vector4.zero;
 	public Vector2 clipSoftness = new Vector2(40f, 40f);
-	public bool widgetsAreStatic;
 
 	// Multiplies the alpha of every widget below it; widgets under a panel at 0 are not shown.
 	public float alpha { get { return mAlpha; } set { mAlpha = Mathf.Clamp01(value); } }
-
-	public void Refresh() { }
 }
 
 public class UIRoot : MonoBehaviour

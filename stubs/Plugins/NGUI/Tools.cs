@@ -25,12 +25,6 @@ public static class NGUITools
 		for (int i = 0; i < count; i++) Activate(t.GetChild(i));
 	}
 
-	public static void SetActiveChildren(GameObject go, bool state)
-	{
-		Transform t = go.transform;
-		for (int i = 0; i < t.childCount; i++) SetActive(t.GetChild(i).gameObject, state);
-	}
-
 	public static bool GetActive(GameObject go) { return go != null && go.activeInHierarchy; }
 
 	// T on the object itself or the nearest parent that has one.
@@ -57,15 +51,6 @@ public static class NGUITools
 			if (found == null) found = cam;
 		}
 		return found;
-	}
-
-	// Path of the object from its root, such as "UI Root/Camera/Panel/Button".
-	public static string GetHierarchy(GameObject go)
-	{
-		if (go == null) return "";
-		string path = go.name;
-		for (Transform t = go.transform.parent; t != null; t = t.parent) path = t.name + "/" + path;
-		return path;
 	}
 }
 
@@ -104,8 +89,6 @@ public class IgnoreTimeScale : MonoBehaviour
 	float mTimeStart;
 	float mTimeDelta;
 	int mFrame = -1;
-
-	public float realTimeDelta { get { return mTimeDelta; } }
 
 	// Real seconds since this component's last update; 0 on the first update after it was (re)started.
 	protected float UpdateRealTimeDelta()

@@ -8,27 +8,24 @@ namespace AnimationOrTween
 	public enum Trigger
 	{
 		OnClick, OnHover, OnPress, OnHoverTrue, OnHoverFalse, OnPressTrue, OnPressFalse,
-		OnActivate, OnActivateTrue, OnActivateFalse, OnDoubleClick, OnSelect, OnSelectTrue, OnSelectFalse,
 	}
 
 	public enum Direction { Reverse = -1, Toggle = 0, Forward = 1 }
 
-	public enum EnableCondition { DoNothing = 0, EnableThenPlay, IgnoreDisabledState }
+	public enum EnableCondition { DoNothing = 0, EnableThenPlay }
 
 	public enum DisableCondition { DisableAfterReverse = -1, DoNotDisable = 0, DisableAfterForward = 1 }
 }
 
 public abstract class UITweener : IgnoreTimeScale
 {
-	public enum Method { Linear, EaseIn, EaseOut, EaseInOut, BounceIn, BounceOut }
-	public enum Style { Once, Loop, PingPong }
+	public enum Style { Once }
 
 	public delegate void OnFinished(UITweener tween);
 
 	// The tween whose finish is being reported (valid inside onFinished / callWhenFinished).
 	public static UITweener current;
 
-	public Method method = Method.Linear;
 	public Style style = Style.Once;
 	public bool ignoreTimeScale = true;
 	public float delay = 0f;
@@ -59,8 +56,6 @@ public abstract class UITweener : IgnoreTimeScale
 		}
 	}
 
-	public float factor { get { return mFactor; } }
-
 	public AnimationOrTween.Direction direction
 	{
 		get { return amountPerDelta < 0f ? AnimationOrTween.Direction.Reverse : AnimationOrTween.Direction.Forward; }
@@ -80,17 +75,6 @@ public abstract class UITweener : IgnoreTimeScale
 
 		float step = amountPerDelta;
 		mFactor += step * delta;
-
-		if (style == Style.Loop)
-		{
-			if (mFactor > 1f) mFactor -= Mathf.Floor(mFactor);
-			else if (mFactor < 0f) mFactor -= Mathf.Floor(mFactor);
-		}
-		else if (style == Style.PingPong)
-		{
-			if (mFactor > 1f) { mFactor = 1f - (mFactor - Mathf.Floor(mFactor)); mAmountPerDelta = -step; }
-			else if (mFactor < 0f) { mFactor = -mFactor; mFactor -= Mathf.Floor(mFactor); mAmountPerDelta = -step; }
-		}
 
 		if (style == Style.Once && (mFactor >= 1f || mFactor <= 0f) && delta > 0f)
 		{
@@ -114,18 +98,10 @@ public abstract class UITweener : IgnoreTimeScale
 		if ((mFactor >= 1f && mAmountPerDelta > 0f) || (mFactor <= 0f && mAmountPerDelta < 0f)) enabled = false;
 	}
 
-	// Applies the tween at the given factor (0 = from, 1 = to) through the method's curve.
+	// Applies the tween at the given factor (0 = from, 1 = to).
 	public void Sample(float factor, bool isFinished)
 	{
 		float v = Mathf.Clamp01(factor);
-		switch (method)
-		{
-			case Method.EaseIn: v = Easing.InSine(v); break;
-			case Method.EaseOut: v = Easing.OutSine(v); break;
-			case Method.EaseInOut: v = Easing.InOutSine(v); break;
-			case Method.BounceIn: v = Easing.InBounce(v); break;
-			case Method.BounceOut: v = Easing.OutBounce(v); break;
-		}
 		OnUpdate(v, isFinished);
 	}
 
@@ -153,23 +129,6 @@ public abstract class UITweener : IgnoreTimeScale
 	}
 
 	protected abstract void OnUpdate(float factor, bool isFinished);
-
-	// Adds (or reuses) a tween of type T on go and starts it forward from the beginning.
-	public static T Begin<T>(GameObject go, float duration) where T : UITweener
-	{
-		T comp = go.GetComponent<T>();
-		if (comp == null) comp = go.AddComponent<T>();
-		comp.mStarted = false;
-		comp.duration = duration;
-		comp.mFactor = 0f;
-		comp.mAmountPerDelta = Mathf.Abs(comp.amountPerDelta);
-		comp.style = Style.Once;
-		comp.eventReceiver = null;
-		comp.callWhenFinished = null;
-		comp.onFinished = null;
-		comp.enabled = true;
-		return comp;
-	}
 }
 
 public class TweenPosition : UITweener
@@ -180,15 +139,6 @@ public class TweenPosition : UITweener
 	public Vector3 position { get { return transform.localPosition; } set { transform.localPosition = value; } }
 
 	protected override void OnUpdate(float factor, bool isFinished) { position = from * (1f - factor) + to * factor; }
-
-	public static TweenPosition Begin(GameObject go, float duration, Vector3 pos)
-	{
-		TweenPosition comp = Begin<TweenPosition>(go, duration);
-		comp.from = comp.position;
-		comp.to = pos;
-		if (duration <= 0f) { comp.Sample(1f, true); comp.enabled = false; }
-		return comp;
-	}
 }
 
 public class TweenScale : UITweener
@@ -199,15 +149,6 @@ public class TweenScale : UITweener
 	public Vector3 scale { get { return transform.localScale; } set { transform.localScale = value; } }
 
 	protected override void OnUpdate(float factor, bool isFinished) { scale = from * (1f - factor) + to * factor; }
-
-	public static TweenScale Begin(GameObject go, float duration, Vector3 scale)
-	{
-		TweenScale comp = Begin<TweenScale>(go, duration);
-		comp.from = comp.scale;
-		comp.to = scale;
-		if (duration <= 0f) { comp.Sample(1f, true); comp.enabled = false; }
-		return comp;
-	}
 }
 
 public class TweenColor : UITweener
@@ -235,15 +176,6 @@ public class TweenColor : UITweener
 	}
 
 	protected override void OnUpdate(float factor, bool isFinished) { color = Color.Lerp(from, to, factor); }
-
-	public static TweenColor Begin(GameObject go, float duration, Color color)
-	{
-		TweenColor comp = Begin<TweenColor>(go, duration);
-		comp.from = comp.color;
-		comp.to = color;
-		if (duration <= 0f) { comp.Sample(1f, true); comp.enabled = false; }
-		return comp;
-	}
 }
 
 public class TweenAlpha : UITweener
@@ -271,13 +203,4 @@ public class TweenAlpha : UITweener
 	}
 
 	protected override void OnUpdate(float factor, bool isFinished) { alpha = Mathf.Lerp(from, to, factor); }
-
-	public static TweenAlpha Begin(GameObject go, float duration, float alpha)
-	{
-		TweenAlpha comp = Begin<TweenAlpha>(go, duration);
-		comp.from = comp.alpha;
-		comp.to = alpha;
-		if (duration <= 0f) { comp.Sample(1f, true); comp.enabled = false; }
-		return comp;
-	}
 }

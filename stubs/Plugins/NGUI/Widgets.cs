@@ -6,11 +6,10 @@ using UnityEngine;
 
 public abstract class UIWidget : MonoBehaviour
 {
-	public enum Pivot { TopLeft, Top, TopRight, Left, Center, Right, BottomLeft, Bottom, BottomRight }
+	public enum Pivot { Top, TopRight, Left, Center, Right, BottomLeft, Bottom, BottomRight }
 
 	[SerializeField] Color mColor = Color.white;
 	[SerializeField] Pivot mPivot = Pivot.Center;
-	[SerializeField] int mDepth;
 	UIPanel mPanel;
 	Transform mTrans;
 
@@ -21,9 +20,6 @@ public abstract class UIWidget : MonoBehaviour
 		get { return mColor.a; }
 		set { Color c = mColor; c.a = value; color = c; }
 	}
-
-	public int depth { get { return mDepth; } set { mDepth = value; } }
-	public Pivot pivot { get { return mPivot; } set { mPivot = value; } }
 
 	// Offset of the widget's top-left corner from its pivot, in relative units (x to the right, y up).
 	public Vector2 pivotOffset
@@ -51,7 +47,6 @@ public abstract class UIWidget : MonoBehaviour
 	public virtual Texture mainTexture { get { return null; } set { } }
 
 	public Transform cachedTransform { get { if (mTrans == null) mTrans = transform; return mTrans; } }
-	public GameObject cachedGameObject { get { return gameObject; } }
 
 	// The panel found on this object or its parents; as in NGUI, one is added to the top object when none exists.
 	public UIPanel panel
@@ -100,7 +95,6 @@ public class UIAtlas : MonoBehaviour
 		public Rect inner = new Rect(0f, 0f, 1f, 1f);
 
 		public Sprite() { }
-		public Sprite(string name, Rect outer, Rect inner) { this.name = name; this.outer = outer; this.inner = inner; }
 	}
 
 	public List<Sprite> spriteList = new List<Sprite>();
@@ -141,7 +135,7 @@ public class UITexture : UIWidget
 
 public class UIFont : MonoBehaviour
 {
-	public enum SymbolStyle { None, Uncolored, Colored }
+	public enum SymbolStyle { None }
 
 	// Every character is half the font size wide and a line is one font size high.
 	public const float charWidth = 0.5f;
@@ -189,12 +183,8 @@ public class UIFont : MonoBehaviour
 
 public class UILabel : UIWidget
 {
-	public enum Effect { None, Shadow, Outline }
-
 	public UIFont font;
 	public bool supportEncoding = true;
-	public UIFont.SymbolStyle symbolStyle = UIFont.SymbolStyle.Uncolored;
-	public Effect effectStyle = Effect.None;
 
 	[SerializeField] string mText = "";
 	[SerializeField] int mLineWidth;
@@ -203,8 +193,6 @@ public class UILabel : UIWidget
 
 	public string text { get { return mText; } set { mText = value ?? ""; MarkAsChanged(); } }
 	public int lineWidth { get { return mLineWidth; } set { mLineWidth = value; } }
-	public int maxLineCount { get { return mMaxLineCount; } set { mMaxLineCount = value; } }
-	public bool multiLine { get { return mMultiline; } set { mMultiline = value; } }
 
 	// The text as it would print: colour codes removed, wrapped at lineWidth (pixels) and cut to maxLineCount lines.
 	public string processedText

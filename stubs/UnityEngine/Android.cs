@@ -10,9 +10,6 @@ namespace UnityEngine
 	public struct jvalue
 	{
 		public bool z;
-		public byte b;
-		public char c;
-		public short s;
 		public int i;
 		public long j;
 		public float f;

@@ -17,7 +17,6 @@ namespace UnityEngine
 		public bool enabled { get; set; }
 		public float weight { get; set; }
 		public float time { get; set; }
-		public float speed { get; set; } = 1f;
 	}
 
 	public class Animation : Behaviour
@@ -48,20 +47,6 @@ namespace UnityEngine
 				}
 				return false;
 			}
-		}
-
-		public bool Play(string animation)
-		{
-			foreach (AnimationState other in m_States.Values) other.enabled = false;
-			AnimationState s = this[animation];
-			s.enabled = true;
-			s.weight = 1f;
-			return true;
-		}
-
-		public void Stop()
-		{
-			foreach (AnimationState s in m_States.Values) Stop(s);
 		}
 
 		public void Stop(string name) { Stop(this[name]); }

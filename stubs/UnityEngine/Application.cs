@@ -1,6 +1,6 @@
 // Stand-in for the Unity engine (UnityEngine): Application. Levels are the scenes the host registered
 // (Engine.RegisterScene); a load happens at the end of the frame. Quit and OpenURL print a line; the
-// platform (Android unless the host says otherwise) and system language are set by the host.
+// platform is Android, and the system language is set by the host.
 namespace UnityEngine
 {
 	public static class Application
@@ -13,15 +13,12 @@ namespace UnityEngine
 		public static SystemLanguage systemLanguage { get { return s_Language; } }
 
 		public static int loadedLevel { get { return Engine.loadedLevel; } }
-		public static string loadedLevelName { get { return Engine.loadedLevelName; } }
 
-		public static void LoadLevel(int index) { Engine.RequestLoad(index, index.ToString()); }
-		public static void LoadLevel(string name) { Engine.RequestLoad(Engine.SceneIndex(name), name); }
-		public static AsyncOperation LoadLevelAsync(string levelName) { return Engine.RequestLoad(Engine.SceneIndex(levelName), levelName); }
+		public static void LoadLevel(int index) { Engine.RequestLoad(index); }
+		public static AsyncOperation LoadLevelAsync(string levelName) { return Engine.RequestLoad(Engine.SceneIndex(levelName)); }
 
 		public static void Quit()
 		{
-			Messages.SendToAll("OnApplicationQuit", null);
 			Engine.Print("quit");
 			Engine.quitRequested = true;
 		}
@@ -30,7 +27,6 @@ namespace UnityEngine
 
 		// ---- the host's side ----
 
-		public static void SetPlatform(RuntimePlatform p) { s_Platform = p; }
 		public static void SetSystemLanguage(SystemLanguage l) { s_Language = l; }
 
 		internal static void ResetState()

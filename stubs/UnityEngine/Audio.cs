@@ -33,7 +33,6 @@ namespace UnityEngine
 		float m_Volume = 1f;
 		float m_Pitch = 1f;
 		bool m_Loop;
-		bool m_Mute;
 		bool m_PlayOnAwake = true;
 		[NonSerialized] bool m_Playing;
 		[NonSerialized] float m_Time;
@@ -43,9 +42,7 @@ namespace UnityEngine
 
 		public AudioClip clip { get { return m_Clip; } set { m_Clip = value; } }
 		public float volume { get { return m_Volume; } set { m_Volume = Mathf.Clamp01(value); } }
-		public float pitch { get { return m_Pitch; } set { m_Pitch = value; } }
 		public bool loop { get { return m_Loop; } set { m_Loop = value; } }
-		public bool mute { get { return m_Mute; } set { m_Mute = value; } }
 		public bool playOnAwake { get { return m_PlayOnAwake; } set { m_PlayOnAwake = value; } }
 		public bool isPlaying { get { return m_Playing || m_ScheduledAt >= 0 || m_OneShotEnds.Count > 0; } }
 

@@ -2,7 +2,6 @@
 // with a vertical field of view, or orthographic) between world, viewport and screen pixels. Camera space
 // looks down the transform's forward (+z) with y up; the screen's origin is its bottom-left pixel.
 using System;
-using System.Collections.Generic;
 
 namespace UnityEngine
 {
@@ -10,8 +9,6 @@ namespace UnityEngine
 	{
 		float m_Aspect;
 		bool m_AspectSet;
-		Matrix4x4 m_Projection;
-		bool m_ProjectionSet;
 
 		public float fieldOfView { get; set; } = 60f;
 		public bool orthographic { get; set; }
@@ -21,12 +18,8 @@ namespace UnityEngine
 		public float depth { get; set; }
 		public int cullingMask { get; set; } = -1;
 		public CameraClearFlags clearFlags { get; set; } = CameraClearFlags.Skybox;
-		public Color backgroundColor { get; set; } = new Color(0.192f, 0.302f, 0.475f, 0.02f);
 		public RenderTexture targetTexture { get; set; }
 		public Rect rect { get; set; } = new Rect(0f, 0f, 1f, 1f);
-
-		// Nothing renders here, and Unity gives null outside rendering.
-		public static Camera current { get { return null; } }
 
 		// The first enabled camera on an active object tagged "MainCamera".
 		public static Camera main
@@ -39,20 +32,6 @@ namespace UnityEngine
 					if (c != null && c.enabled && c.gameObject.activeInHierarchy && c.gameObject.tag == "MainCamera") return c;
 				}
 				return null;
-			}
-		}
-
-		public static Camera[] allCameras
-		{
-			get
-			{
-				List<Camera> list = new List<Camera>();
-				foreach (Object o in Object.FindObjectsOfType(typeof(Camera)))
-				{
-					Camera c = o as Camera;
-					if (c != null && c.enabled && c.gameObject.activeInHierarchy) list.Add(c);
-				}
-				return list.ToArray();
 			}
 		}
 
@@ -75,9 +54,6 @@ namespace UnityEngine
 			}
 		}
 
-		public int pixelWidth { get { return (int)pixelRect.width; } }
-		public int pixelHeight { get { return (int)pixelRect.height; } }
-
 		public float aspect
 		{
 			get
@@ -93,8 +69,6 @@ namespace UnityEngine
 			}
 		}
 
-		public void ResetAspect() { m_AspectSet = false; }
-
 		// OpenGL convention as in Unity: camera space looks down -z.
 		public Matrix4x4 worldToCameraMatrix
 		{
@@ -102,27 +76,6 @@ namespace UnityEngine
 		}
 
 		public Matrix4x4 cameraToWorldMatrix { get { return worldToCameraMatrix.inverse; } }
-
-		public Matrix4x4 projectionMatrix
-		{
-			get
-			{
-				if (m_ProjectionSet) return m_Projection;
-				if (orthographic)
-				{
-					float hw = orthographicSize * aspect;
-					return Matrix4x4.Ortho(-hw, hw, -orthographicSize, orthographicSize, nearClipPlane, farClipPlane);
-				}
-				return Matrix4x4.Perspective(fieldOfView, aspect, nearClipPlane, farClipPlane);
-			}
-			set
-			{
-				m_Projection = value;
-				m_ProjectionSet = true;
-			}
-		}
-
-		public void ResetProjectionMatrix() { m_ProjectionSet = false; }
 
 		// Half the view's height at distance 1 (perspective) or in world units (orthographic).
 		float HalfHeight { get { return orthographic ? orthographicSize : (float)Math.Tan(fieldOfView * Mathf.Deg2Rad * 0.5f); } }
@@ -160,8 +113,6 @@ namespace UnityEngine
 			Vector3 local = orthographic ? new Vector3(sx, sy, position.z) : new Vector3(sx * position.z, sy * position.z, position.z);
 			return transform.position + transform.rotation * local;
 		}
-
-		public Vector3 ScreenToWorldPoint(Vector3 position) { return ViewportToWorldPoint(ScreenToViewportPoint(position)); }
 
 		// From the near plane through the point: diverging rays (perspective) or parallel ones (orthographic).
 		public Ray ViewportPointToRay(Vector3 position)

@@ -17,7 +17,6 @@ namespace UnityEngine
 		static int s_PendingLevel = -1;
 		static List<AsyncOperation> s_PendingOps = new List<AsyncOperation>();
 		static int s_LoadedLevel;
-		static string s_LoadedLevelName = "";
 		static string[] s_LayerNames = new string[32];
 
 		static Engine() { DefaultLayers(); }
@@ -88,7 +87,6 @@ namespace UnityEngine
 		// ---- scenes ----
 
 		internal static int loadedLevel { get { return s_LoadedLevel; } }
-		internal static string loadedLevelName { get { return s_LoadedLevelName; } }
 
 		internal static int SceneIndex(string name)
 		{
@@ -100,15 +98,9 @@ namespace UnityEngine
 		}
 
 		// The load happens at the end of the current frame (or of the next one, when asked between frames).
-		internal static AsyncOperation RequestLoad(int index, string name)
+		internal static AsyncOperation RequestLoad(int index)
 		{
 			AsyncOperation op = new AsyncOperation();
-			if (index < 0 || index >= s_Scenes.Count)
-			{
-				Debug.LogError("Level '" + name + "' (" + index + ") couldn't be loaded because it has not been added to the build settings.");
-				op.m_Done = true;
-				return op;
-			}
 			s_PendingLevel = index;
 			s_PendingOps.Add(op);
 			return op;
@@ -127,8 +119,6 @@ namespace UnityEngine
 			}
 			s_DelayedDestroy.RemoveAll(p => p.Key.m_Destroyed);
 			s_LoadedLevel = index;
-			s_LoadedLevelName = s_Scenes[index].Key;
-			Time.s_LevelTime = 0;
 			s_InBuilder = true;
 			s_DeferWake = true;
 			try { s_Scenes[index].Value(); }
@@ -140,7 +130,6 @@ namespace UnityEngine
 			}
 			WakePending();
 			foreach (AsyncOperation op in ops) op.m_Done = true;
-			Messages.SendToAll("OnLevelWasLoaded", index);
 		}
 
 		// ---- layers ----
@@ -155,7 +144,6 @@ namespace UnityEngine
 		}
 
 		public static void SetLayerName(int layer, string name) { s_LayerNames[layer] = name; }
-		public static string LayerName(int layer) { return layer >= 0 && layer < 32 ? (s_LayerNames[layer] ?? "") : ""; }
 
 		public static int LayerIndex(string name)
 		{
@@ -189,13 +177,10 @@ namespace UnityEngine
 			s_DelayedDestroy = new List<KeyValuePair<Object, double>>();
 			s_DeferWake = s_InBuilder = false;
 			s_Dead = 0;
-			s_Version++;
-			s_Found = new Dictionary<Type, KeyValuePair<int, Object[]>>();
 			s_Scenes = new List<KeyValuePair<string, Action>>();
 			s_PendingLevel = -1;
 			s_PendingOps = new List<AsyncOperation>();
 			s_LoadedLevel = 0;
-			s_LoadedLevelName = "";
 			quitRequested = false;
 			DefaultLayers();
 			Coroutines.Reset();

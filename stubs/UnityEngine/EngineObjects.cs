@@ -22,14 +22,11 @@ namespace UnityEngine
 		static bool s_DeferWake;     // a scene builder is running: wake after it returns
 		static bool s_InBuilder;
 		static int s_Dead;
-		static int s_Version;        // bumped whenever the set of live active objects may change
-		static Dictionary<Type, KeyValuePair<int, Object[]>> s_Found = new Dictionary<Type, KeyValuePair<int, Object[]>>();
 
 		internal static void RegisterGameObject(GameObject go)
 		{
 			go.m_MadeByBuilder = s_InBuilder;
 			s_GameObjects.Add(go);
-			s_Version++;
 		}
 
 		internal static Component CreateComponent(GameObject go, Type type)
@@ -37,7 +34,6 @@ namespace UnityEngine
 			Component c = (Component)Activator.CreateInstance(type, true);
 			c.m_GameObject = go;
 			go.m_Components.Add(c);
-			s_Version++;
 			List<Component> bucket;
 			if (!s_ByType.TryGetValue(type, out bucket))
 			{
@@ -160,7 +156,6 @@ namespace UnityEngine
 			if (now == go.m_ActiveInHierarchy) return;
 			go.m_ActiveInHierarchy = now;
 			changed.Add(go);
-			s_Version++;
 			foreach (Transform child in go.m_Transform.m_Children) CollectActiveChanges(child.m_GameObject, changed);
 		}
 
@@ -174,7 +169,6 @@ namespace UnityEngine
 		static void SetPrefab(GameObject go, bool prefab)
 		{
 			go.m_IsPrefab = prefab;
-			s_Version++;
 			if (prefab)
 			{
 				foreach (Component c in go.m_Components)
@@ -220,11 +214,6 @@ namespace UnityEngine
 			}
 			else if (comp != null)
 			{
-				if (comp is Transform)
-				{
-					Debug.LogError("Can't destroy Transform component of '" + comp.name + "'. If you want to destroy the game object, please call 'Destroy' on the game object instead.");
-					return;
-				}
 				Farewell(comp);
 				comp.m_GameObject.m_Components.Remove(comp);
 				Kill(comp);
@@ -257,7 +246,6 @@ namespace UnityEngine
 			if (mb != null) Coroutines.Stop(mb, null);
 			c.m_Destroyed = true;
 			s_Dead++;
-			s_Version++;
 		}
 
 		static void ProcessDestroys()
@@ -310,15 +298,6 @@ namespace UnityEngine
 
 		// Active live objects only; components whether enabled or not; never prefab assets.
 		internal static Object[] FindObjectsOfType(Type type)
-		{
-			KeyValuePair<int, Object[]> cached;
-			if (s_Found.TryGetValue(type, out cached) && cached.Key == s_Version) return (Object[])cached.Value.Clone();
-			Object[] found = Find(type);
-			s_Found[type] = new KeyValuePair<int, Object[]>(s_Version, found);
-			return (Object[])found.Clone();
-		}
-
-		static Object[] Find(Type type)
 		{
 			List<Object> result = new List<Object>();
 			bool mixed = false;

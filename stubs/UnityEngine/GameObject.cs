@@ -18,18 +18,11 @@ namespace UnityEngine
 		internal int m_Layer;
 		internal string m_Tag = "Untagged";
 
-		public GameObject() : this("New Game Object") { }
-
 		public GameObject(string name)
 		{
 			this.name = name;
 			Engine.RegisterGameObject(this);
 			m_Transform = (Transform)Engine.CreateComponent(this, typeof(Transform));
-		}
-
-		public GameObject(string name, params Type[] components) : this(name)
-		{
-			foreach (Type t in components) AddComponent(t);
 		}
 
 		// Used by Instantiate: the transform is copied in later.
@@ -63,11 +56,6 @@ namespace UnityEngine
 
 		public Component AddComponent(Type componentType)
 		{
-			if (componentType == null || !typeof(Component).IsAssignableFrom(componentType) || componentType.IsAbstract)
-			{
-				Debug.LogError("AddComponent asking for invalid type " + componentType);
-				return null;
-			}
 			if (componentType == typeof(Transform)) return m_Transform;
 			foreach (RequireComponent req in componentType.GetCustomAttributes(typeof(RequireComponent), true))
 			{
@@ -102,18 +90,6 @@ namespace UnityEngine
 			return null;
 		}
 
-		public Component GetComponent(string type)
-		{
-			foreach (Component c in m_Components)
-			{
-				for (Type t = c.GetType(); t != null && t != typeof(Object); t = t.BaseType)
-				{
-					if (t.Name == type || t.FullName == type) return c;
-				}
-			}
-			return null;
-		}
-
 		public T[] GetComponents<T>() where T : Component
 		{
 			List<T> result = new List<T>();
@@ -123,16 +99,6 @@ namespace UnityEngine
 				if (t != null) result.Add(t);
 			}
 			return result.ToArray();
-		}
-
-		public Component[] GetComponents(Type type)
-		{
-			List<Component> result = new List<Component>();
-			foreach (Component c in m_Components)
-			{
-				if (type.IsInstanceOfType(c)) result.Add(c);
-			}
-			return Engine.ToTypedArray<Component>(result, type);
 		}
 
 		// Depth first from this object, active objects only.
@@ -162,15 +128,6 @@ namespace UnityEngine
 			return array;
 		}
 
-		public Component[] GetComponentsInChildren(Type type) { return GetComponentsInChildren(type, false); }
-
-		public Component[] GetComponentsInChildren(Type type, bool includeInactive)
-		{
-			List<Component> result = new List<Component>();
-			CollectInChildren(type, includeInactive, result);
-			return Engine.ToTypedArray<Component>(result, type);
-		}
-
 		void CollectInChildren(Type type, bool includeInactive, List<Component> result)
 		{
 			if (!includeInactive && !activeInHierarchy) return;
@@ -185,12 +142,6 @@ namespace UnityEngine
 
 		public Renderer renderer { get { return GetComponent<Renderer>(); } }
 		public Collider collider { get { return GetComponent<Collider>(); } }
-		public Rigidbody rigidbody { get { return GetComponent<Rigidbody>(); } }
-		public Camera camera { get { return GetComponent<Camera>(); } }
-		public AudioSource audio { get { return GetComponent<AudioSource>(); } }
-		public Animation animation { get { return GetComponent<Animation>(); } }
-		public GUITexture guiTexture { get { return GetComponent<GUITexture>(); } }
-		public ParticleSystem particleSystem { get { return GetComponent<ParticleSystem>(); } }
 
 		// ---- messages ----
 
@@ -199,15 +150,8 @@ namespace UnityEngine
 		public void SendMessage(string methodName, SendMessageOptions options) { Messages.Send(this, methodName, null, options); }
 		public void SendMessage(string methodName, object value, SendMessageOptions options) { Messages.Send(this, methodName, value, options); }
 
-		public void BroadcastMessage(string methodName) { Messages.Broadcast(this, methodName, null, SendMessageOptions.RequireReceiver); }
 		public void BroadcastMessage(string methodName, object parameter) { Messages.Broadcast(this, methodName, parameter, SendMessageOptions.RequireReceiver); }
-		public void BroadcastMessage(string methodName, SendMessageOptions options) { Messages.Broadcast(this, methodName, null, options); }
 		public void BroadcastMessage(string methodName, object parameter, SendMessageOptions options) { Messages.Broadcast(this, methodName, parameter, options); }
-
-		public void SendMessageUpwards(string methodName) { Messages.Upwards(this, methodName, null, SendMessageOptions.RequireReceiver); }
-		public void SendMessageUpwards(string methodName, object value) { Messages.Upwards(this, methodName, value, SendMessageOptions.RequireReceiver); }
-		public void SendMessageUpwards(string methodName, SendMessageOptions options) { Messages.Upwards(this, methodName, null, options); }
-		public void SendMessageUpwards(string methodName, object value, SendMessageOptions options) { Messages.Upwards(this, methodName, value, options); }
 
 		// ---- finding ----
 

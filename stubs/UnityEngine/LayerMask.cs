@@ -8,8 +8,6 @@ namespace UnityEngine
 	{
 		int m_Mask;
 
-		public int value { get { return m_Mask; } set { m_Mask = value; } }
-
 		public static implicit operator int(LayerMask mask) { return mask.m_Mask; }
 
 		public static implicit operator LayerMask(int intVal)
@@ -20,6 +18,5 @@ namespace UnityEngine
 		}
 
 		public static int NameToLayer(string layerName) { return Engine.LayerIndex(layerName); }
-		public static string LayerToName(int layer) { return Engine.LayerName(layer); }
 	}
 }

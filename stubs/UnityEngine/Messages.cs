@@ -185,16 +185,6 @@ namespace UnityEngine
 			foreach (Transform child in go.m_Transform.m_Children) Collect(child.m_GameObject, all);
 		}
 
-		internal static void Upwards(GameObject go, string name, object value, SendMessageOptions options)
-		{
-			bool received = false;
-			for (Transform t = go.m_Transform; t != null; t = t.m_Parent)
-			{
-				if (SendToObject(t.m_GameObject, name, value)) received = true;
-			}
-			if (!received) NoReceiver(name, value, options);
-		}
-
 		// To every MonoBehaviour of every active live object (application and level events).
 		internal static void SendToAll(string name, object value)
 		{

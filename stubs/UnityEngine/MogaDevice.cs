@@ -35,15 +35,6 @@ namespace UnityEngine
 			Post("onStateEvent", StateConnection + " " + ActionConnected);
 		}
 
-		public static void Disconnect()
-		{
-			if (!s_Connected) return;
-			s_Connected = false;
-			s_Buttons.Clear();
-			s_Axes.Clear();
-			Post("onStateEvent", StateConnection + " " + ActionDisconnected);
-		}
-
 		// keyCode: an Android key code as in MOGAController.MOGAButtons.
 		public static void SetButton(int keyCode, bool down)
 		{

@@ -4,7 +4,6 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using System.Reflection;
 
 namespace UnityEngine
 {
@@ -25,34 +24,6 @@ namespace UnityEngine
 			return Coroutines.Start(this, routine, null);
 		}
 
-		public Coroutine StartCoroutine(string methodName) { return StartCoroutine(methodName, null); }
-
-		public Coroutine StartCoroutine(string methodName, object value)
-		{
-			MethodInfo method = null;
-			foreach (MethodInfo m in Messages.Find(GetType(), methodName))
-			{
-				if (typeof(IEnumerator).IsAssignableFrom(m.ReturnType)) { method = m; break; }
-			}
-			if (method == null)
-			{
-				Debug.LogError("Coroutine '" + methodName + "' couldn't be started!");
-				return null;
-			}
-			object[] args = method.GetParameters().Length == 0 ? null : new object[] { value };
-			try
-			{
-				IEnumerator routine = (IEnumerator)method.Invoke(this, BindingFlags.DoNotWrapExceptions, null, args, null);
-				return Coroutines.Start(this, routine, methodName);
-			}
-			catch (Exception e)
-			{
-				Debug.LogException(e);
-				return null;
-			}
-		}
-
-		public void StopCoroutine(string methodName) { Coroutines.Stop(this, methodName); }
 		public void StopAllCoroutines() { Coroutines.Stop(this, null); }
 	}
 }

@@ -28,8 +28,6 @@ namespace UnityEngine
 			set { m_Name = value; }
 		}
 
-		public int GetInstanceID() { return m_InstanceID; }
-
 		public override int GetHashCode() { return m_InstanceID; }
 
 		public override bool Equals(object o)
@@ -51,12 +49,6 @@ namespace UnityEngine
 		public static bool operator !=(Object x, Object y) { return !Compare(x, y); }
 		public static implicit operator bool(Object exists) { return (object)exists != null && !exists.m_Destroyed; }
 
-		public override string ToString()
-		{
-			if (m_Destroyed) return "null";
-			return name + " (" + GetType().FullName + ")";
-		}
-
 		public static Object Instantiate(Object original)
 		{
 			if ((object)original == null) throw new ArgumentException("The Object you want to instantiate is null.");
@@ -75,12 +67,6 @@ namespace UnityEngine
 		{
 			if ((object)obj == null) return;
 			Engine.QueueDestroy(obj, t);
-		}
-
-		public static void DestroyImmediate(Object obj)
-		{
-			if ((object)obj == null) return;
-			Engine.DestroyNow(obj);
 		}
 
 		public static void DontDestroyOnLoad(Object target)

@@ -1,7 +1,7 @@
 // Stand-in for the Unity engine (UnityEngine): PlayerPrefs, kept in a text file that is rewritten on every
-// change, so a restart finds everything. One line per key: type (i, f or s), key and value, tab-separated,
-// with backslash, tab and line breaks escaped. The file is PlayerPrefs.path (host-set; by default the
-// environment variable PLAYERPREFS_FILE, else playerprefs.txt in the current directory).
+// change, so a restart finds everything. One line per key: type (i, f or s), key and value, tab-separated.
+// The file is PlayerPrefs.path (host-set; by default the environment variable PLAYERPREFS_FILE, else
+// playerprefs.txt in the current directory).
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -37,14 +37,12 @@ namespace UnityEngine
 			}
 		}
 
-		public static int GetInt(string key) { return GetInt(key, 0); }
 		public static int GetInt(string key, int defaultValue)
 		{
 			object v;
 			return Values.TryGetValue(key, out v) && v is int ? (int)v : defaultValue;
 		}
 
-		public static float GetFloat(string key) { return GetFloat(key, 0f); }
 		public static float GetFloat(string key, float defaultValue)
 		{
 			object v;
@@ -93,7 +91,7 @@ namespace UnityEngine
 			{
 				string[] parts = line.Split('\t');
 				if (parts.Length != 3) continue;
-				string key = Unescape(parts[1]), text = Unescape(parts[2]);
+				string key = parts[1], text = parts[2];
 				switch (parts[0])
 				{
 					case "i": values[key] = int.Parse(text, CultureInfo.InvariantCulture); break;
@@ -112,32 +110,9 @@ namespace UnityEngine
 				object v = pair.Value;
 				string type = v is int ? "i" : v is float ? "f" : "s";
 				string text = v is float ? ((float)v).ToString("R", CultureInfo.InvariantCulture) : Convert.ToString(v, CultureInfo.InvariantCulture);
-				sb.Append(type).Append('\t').Append(Escape(pair.Key)).Append('\t').Append(Escape(text)).Append('\n');
+				sb.Append(type).Append('\t').Append(pair.Key).Append('\t').Append(text).Append('\n');
 			}
-			string dir = Path.GetDirectoryName(Path.GetFullPath(s_Path));
-			if (!string.IsNullOrEmpty(dir)) Directory.CreateDirectory(dir);
-			string temp = s_Path + ".tmp";
-			File.WriteAllText(temp, sb.ToString(), new UTF8Encoding(false));
-			File.Move(temp, s_Path, true);
-		}
-
-		static string Escape(string s)
-		{
-			return s.Replace("\\", "\\\\").Replace("\t", "\\t").Replace("\n", "\\n").Replace("\r", "\\r");
-		}
-
-		static string Unescape(string s)
-		{
-			if (s.IndexOf('\\') < 0) return s;
-			StringBuilder sb = new StringBuilder();
-			for (int i = 0; i < s.Length; i++)
-			{
-				char c = s[i];
-				if (c != '\\' || i + 1 >= s.Length) { sb.Append(c); continue; }
-				char n = s[++i];
-				sb.Append(n == 't' ? '\t' : n == 'n' ? '\n' : n == 'r' ? '\r' : n);
-			}
-			return sb.ToString();
+			File.WriteAllText(s_Path, sb.ToString(), new UTF8Encoding(false));
 		}
 	}
 }

@@ -28,12 +28,6 @@ namespace UnityEngine
 			}
 		}
 
-		public Material[] sharedMaterials
-		{
-			get { return (Material[])m_Materials.Clone(); }
-			set { SetMaterials(value); }
-		}
-
 		public Material material
 		{
 			get
@@ -111,7 +105,6 @@ namespace UnityEngine
 		public Vector3[] vertices { get { return (Vector3[])m_Vertices.Clone(); } set { m_Vertices = value != null ? (Vector3[])value.Clone() : new Vector3[0]; } }
 		public Vector3[] normals { get { return (Vector3[])m_Normals.Clone(); } set { m_Normals = value != null ? (Vector3[])value.Clone() : new Vector3[0]; } }
 		public Vector2[] uv { get { return (Vector2[])m_UV.Clone(); } set { m_UV = value != null ? (Vector2[])value.Clone() : new Vector2[0]; } }
-		public int vertexCount { get { return m_Vertices.Length; } }
 
 		public int subMeshCount
 		{
@@ -123,25 +116,7 @@ namespace UnityEngine
 			}
 		}
 
-		public int[] triangles
-		{
-			get
-			{
-				List<int> all = new List<int>();
-				foreach (int[] t in m_SubMeshes) all.AddRange(t);
-				return all.ToArray();
-			}
-			set
-			{
-				m_SubMeshes.Clear();
-				m_SubMeshes.Add(value != null ? (int[])value.Clone() : new int[0]);
-			}
-		}
-
 		public void SetTriangles(int[] triangles, int submesh) { m_SubMeshes[submesh] = triangles != null ? (int[])triangles.Clone() : new int[0]; }
-		public int[] GetTriangles(int submesh) { return (int[])m_SubMeshes[submesh].Clone(); }
-		public void RecalculateNormals() { }
-		public void RecalculateBounds() { }
 
 		internal override Object CloneShallow()
 		{
@@ -158,8 +133,6 @@ namespace UnityEngine
 	{
 		Dictionary<string, Color> m_Colors = new Dictionary<string, Color>();
 		Dictionary<string, Texture> m_Textures = new Dictionary<string, Texture>();
-		Dictionary<string, Vector2> m_Scales = new Dictionary<string, Vector2>();
-		Dictionary<string, Vector2> m_Offsets = new Dictionary<string, Vector2>();
 
 		// Host-side placeholder: a material with a name (Unity makes them from assets or shader source).
 		public Material(string name) { this.name = name; }
@@ -169,8 +142,6 @@ namespace UnityEngine
 			name = source.name;
 			m_Colors = new Dictionary<string, Color>(source.m_Colors);
 			m_Textures = new Dictionary<string, Texture>(source.m_Textures);
-			m_Scales = new Dictionary<string, Vector2>(source.m_Scales);
-			m_Offsets = new Dictionary<string, Vector2>(source.m_Offsets);
 		}
 
 		public Color color { get { return GetColor("_Color"); } set { SetColor("_Color", value); } }
@@ -190,19 +161,7 @@ namespace UnityEngine
 			return m_Textures.TryGetValue(propertyName, out t) ? t : null;
 		}
 
-		public void SetTextureScale(string propertyName, Vector2 scale) { m_Scales[propertyName] = scale; }
-		public Vector2 GetTextureScale(string propertyName)
-		{
-			Vector2 v;
-			return m_Scales.TryGetValue(propertyName, out v) ? v : Vector2.one;
-		}
-
-		public void SetTextureOffset(string propertyName, Vector2 offset) { m_Offsets[propertyName] = offset; }
-		public Vector2 GetTextureOffset(string propertyName)
-		{
-			Vector2 v;
-			return m_Offsets.TryGetValue(propertyName, out v) ? v : Vector2.zero;
-		}
+		public void SetTextureScale(string propertyName, Vector2 scale) { }
 
 		internal override Object CloneShallow() { return new Material(this); }
 	}
@@ -253,28 +212,10 @@ namespace UnityEngine
 
 	public sealed class GUITexture : GUIElement
 	{
-		public Texture texture { get; set; }
-		public Color color { get; set; } = new Color(0.5f, 0.5f, 0.5f, 0.5f);
-		public Rect pixelInset { get; set; }
 	}
 
 	public sealed class ParticleSystem : Component
 	{
-		[NonSerialized] bool m_Playing;
-		[NonSerialized] double m_StartTime;
-
-		public bool loop { get; set; } = true;
-		public float duration { get; set; } = 5f;
-
-		// Plays for its duration, or until stopped when it loops (game time).
-		public bool isPlaying { get { return m_Playing && (loop || Time.s_Time - m_StartTime < duration); } }
-
-		public void Play()
-		{
-			m_Playing = true;
-			m_StartTime = Time.s_Time;
-		}
-
-		public void Stop() { m_Playing = false; }
+		public void Play() { }
 	}
 }

@@ -6,15 +6,12 @@ namespace UnityEngine
 	{
 		internal static double s_Time;
 		internal static double s_RealTime;
-		internal static double s_LevelTime;
 		internal static float s_DeltaTime;
 		internal static int s_FrameCount;
 		static float s_TimeScale = 1f;
 
 		public static float deltaTime { get { return s_DeltaTime; } }
-		public static float smoothDeltaTime { get { return s_DeltaTime; } }
 		public static float time { get { return (float)s_Time; } }
-		public static float timeSinceLevelLoad { get { return (float)s_LevelTime; } }
 		public static float realtimeSinceStartup { get { return (float)s_RealTime; } }
 		public static int frameCount { get { return s_FrameCount; } }
 		public static float fixedDeltaTime { get; set; } = 0.02f;
@@ -31,12 +28,11 @@ namespace UnityEngine
 			s_RealTime += frameTime;
 			s_DeltaTime = frameTime * s_TimeScale;
 			s_Time += s_DeltaTime;
-			s_LevelTime += s_DeltaTime;
 		}
 
 		internal static void Reset()
 		{
-			s_Time = s_RealTime = s_LevelTime = 0;
+			s_Time = s_RealTime = 0;
 			s_DeltaTime = 0f;
 			s_FrameCount = 0;
 			s_TimeScale = 1f;

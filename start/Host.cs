@@ -13,7 +13,7 @@ public static class Host
 	public static void Execute(string line)
 	{
 		string[] a = line.Trim().Split((char[])null, StringSplitOptions.RemoveEmptyEntries);
-		if (a.Length == 0 || a[0].StartsWith("#")) return;
+		if (a.Length == 0) return;
 		try
 		{
 			switch (a[0])
@@ -41,8 +41,6 @@ public static class Host
 
 	static KeyCode Key(string name)
 	{
-		// A digit is checked first: Enum.TryParse would take "1" as the number 1, not Alpha1.
-		if (name.Length == 1 && char.IsDigit(name[0])) return KeyCode.Alpha0 + (name[0] - '0');
 		KeyCode k;
 		if (Enum.TryParse(name, true, out k)) return k;
 		throw new ArgumentException(name);

@@ -12,7 +12,6 @@ namespace UnityEngine
 		float m_Value;
 		float m_InTangent;
 		float m_OutTangent;
-		int m_TangentMode;
 
 		public Keyframe(float time, float value)
 		{
@@ -20,7 +19,6 @@ namespace UnityEngine
 			m_Value = value;
 			m_InTangent = 0f;
 			m_OutTangent = 0f;
-			m_TangentMode = 0;
 		}
 
 		public Keyframe(float time, float value, float inTangent, float outTangent)
@@ -29,14 +27,12 @@ namespace UnityEngine
 			m_Value = value;
 			m_InTangent = inTangent;
 			m_OutTangent = outTangent;
-			m_TangentMode = 0;
 		}
 
 		public float time { get { return m_Time; } set { m_Time = value; } }
 		public float value { get { return m_Value; } set { m_Value = value; } }
 		public float inTangent { get { return m_InTangent; } set { m_InTangent = value; } }
 		public float outTangent { get { return m_OutTangent; } set { m_OutTangent = value; } }
-		public int tangentMode { get { return m_TangentMode; } set { m_TangentMode = value; } }
 	}
 
 	[Serializable]
@@ -61,9 +57,6 @@ namespace UnityEngine
 			}
 		}
 
-		public Keyframe this[int index] { get { return m_Keys[index]; } }
-		public int length { get { return m_Keys.Count; } }
-
 		public float Evaluate(float time)
 		{
 			int n = m_Keys.Count;
@@ -83,52 +76,6 @@ namespace UnityEngine
 			float h01 = -2f * s3 + 3f * s2;
 			float h11 = s3 - s2;
 			return h00 * k0.value + h10 * dt * k0.outTangent + h01 * k1.value + h11 * dt * k1.inTangent;
-		}
-
-		// Inserts the key in time order; -1 if a key already sits at that time.
-		public int AddKey(Keyframe key)
-		{
-			int i = 0;
-			while (i < m_Keys.Count && m_Keys[i].time < key.time) i++;
-			if (i < m_Keys.Count && m_Keys[i].time == key.time) return -1;
-			m_Keys.Insert(i, key);
-			return i;
-		}
-
-		public int AddKey(float time, float value)
-		{
-			int i = AddKey(new Keyframe(time, value));
-			if (i >= 0) SmoothTangents(i, 0f);
-			return i;
-		}
-
-		public int MoveKey(int index, Keyframe key)
-		{
-			m_Keys.RemoveAt(index);
-			int i = AddKey(key);
-			return i;
-		}
-
-		public void RemoveKey(int index) { m_Keys.RemoveAt(index); }
-
-		public void SmoothTangents(int index, float weight)
-		{
-			Keyframe k = m_Keys[index];
-			float t;
-			if (m_Keys.Count < 2) t = 0f;
-			else if (index == 0) t = Slope(m_Keys[0], m_Keys[1]);
-			else if (index == m_Keys.Count - 1) t = Slope(m_Keys[index - 1], k);
-			else t = (Slope(m_Keys[index - 1], k) + Slope(k, m_Keys[index + 1])) * 0.5f;
-			t *= 1f - weight;
-			k.inTangent = t;
-			k.outTangent = t;
-			m_Keys[index] = k;
-		}
-
-		static float Slope(Keyframe a, Keyframe b)
-		{
-			float dt = b.time - a.time;
-			return dt == 0f ? 0f : (b.value - a.value) / dt;
 		}
 
 		public static AnimationCurve Linear(float timeStart, float valueStart, float timeEnd, float valueEnd)

@@ -96,9 +96,7 @@ namespace UnityEngine
 				if (tMin > tMax) return false;
 			}
 			if (axis < 0 || tMin < 0f || tMin > maxDistance) return false;
-			Vector3 n = Vector3.zero;
-			n[axis] = d[axis] > 0f ? -1f : 1f;
-			hit = new RaycastHit(ray.GetPoint(tMin), n, tMin, c);
+			hit = new RaycastHit(ray.GetPoint(tMin), tMin, c);
 			return true;
 		}
 	}

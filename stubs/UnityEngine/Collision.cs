@@ -6,7 +6,7 @@ namespace UnityEngine
 		Collider m_Collider;
 		Rigidbody m_Rigidbody;
 
-		internal Collision(Collider other, Vector3 relativeVelocity)
+		internal Collision(Collider other)
 		{
 			m_Collider = other;
 			m_Rigidbody = other != null ? other.attachedRigidbody : null;

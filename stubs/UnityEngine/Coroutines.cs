@@ -32,7 +32,6 @@ namespace UnityEngine
 	{
 		internal MonoBehaviour m_Owner;
 		internal IEnumerator m_Routine;
-		internal string m_MethodName;
 		internal bool m_Done;
 		internal int m_WaitFrame = -1;          // resume only in a later frame than this
 		internal double m_WaitUntil;            // scaled time
@@ -49,7 +48,7 @@ namespace UnityEngine
 
 		internal static void Reset() { s_Running = new List<Coroutine>(); }
 
-		internal static Coroutine Start(MonoBehaviour owner, IEnumerator routine, string methodName)
+		internal static Coroutine Start(MonoBehaviour owner, IEnumerator routine)
 		{
 			if (!owner || !owner.m_GameObject.activeInHierarchy)
 			{
@@ -59,7 +58,6 @@ namespace UnityEngine
 			Coroutine co = new Coroutine();
 			co.m_Owner = owner;
 			co.m_Routine = routine;
-			co.m_MethodName = methodName;
 			if (owner.m_Coroutines == null) owner.m_Coroutines = new List<Coroutine>();
 			owner.m_Coroutines.Add(co);
 			s_Running.Add(co);
@@ -105,7 +103,7 @@ namespace UnityEngine
 					return;
 				}
 				Coroutine child = y as Coroutine;
-				if (y is IEnumerator) child = Start(co.m_Owner, (IEnumerator)y, null);
+				if (y is IEnumerator) child = Start(co.m_Owner, (IEnumerator)y);
 				if (child != null)
 				{
 					if (child.m_Done) continue;
@@ -134,13 +132,12 @@ namespace UnityEngine
 			}
 		}
 
-		// Stops the owner's coroutines started with that method name, or all of them for null.
-		internal static void Stop(MonoBehaviour owner, string methodName)
+		// Stops all the owner's coroutines.
+		internal static void Stop(MonoBehaviour owner)
 		{
 			if (owner.m_Coroutines == null) return;
 			foreach (Coroutine co in owner.m_Coroutines.ToArray())
 			{
-				if (methodName != null && co.m_MethodName != methodName) continue;
 				co.m_Done = true;
 				owner.m_Coroutines.Remove(co);
 			}

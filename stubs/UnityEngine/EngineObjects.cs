@@ -143,7 +143,7 @@ namespace UnityEngine
 					Behaviour b = c as Behaviour;
 					if (b != null) RefreshEnabled(b);
 					MonoBehaviour mb = c as MonoBehaviour;
-					if (mb != null) Coroutines.Stop(mb, null);
+					if (mb != null) Coroutines.Stop(mb);
 				}
 			}
 			if (activated.Count > 0) Wake(activated);
@@ -176,7 +176,7 @@ namespace UnityEngine
 					Behaviour b = c as Behaviour;
 					if (b != null) b.m_EnabledNotified = false;
 					MonoBehaviour mb = c as MonoBehaviour;
-					if (mb != null) Coroutines.Stop(mb, null);
+					if (mb != null) Coroutines.Stop(mb);
 				}
 			}
 			foreach (Transform child in go.m_Transform.m_Children) SetPrefab(child.m_GameObject, prefab);
@@ -243,7 +243,7 @@ namespace UnityEngine
 		{
 			if (c.m_Destroyed) return;
 			MonoBehaviour mb = c as MonoBehaviour;
-			if (mb != null) Coroutines.Stop(mb, null);
+			if (mb != null) Coroutines.Stop(mb);
 			c.m_Destroyed = true;
 			s_Dead++;
 		}

@@ -59,10 +59,7 @@ namespace UnityEngine
 			if (componentType == typeof(Transform)) return m_Transform;
 			foreach (RequireComponent req in componentType.GetCustomAttributes(typeof(RequireComponent), true))
 			{
-				foreach (Type t in new Type[] { req.m_Type0, req.m_Type1, req.m_Type2 })
-				{
-					if (t != null && GetComponent(t) == null) AddComponent(t);
-				}
+				if (GetComponent(req.m_Type0) == null) AddComponent(req.m_Type0);
 			}
 			Component c = Engine.CreateComponent(this, componentType);
 			Engine.ComponentAdded(c);

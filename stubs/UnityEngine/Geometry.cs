@@ -97,14 +97,12 @@ namespace UnityEngine
 	public struct RaycastHit
 	{
 		Vector3 m_Point;
-		Vector3 m_Normal;
 		float m_Distance;
 		Collider m_Collider;
 
-		internal RaycastHit(Vector3 point, Vector3 normal, float distance, Collider collider)
+		internal RaycastHit(Vector3 point, float distance, Collider collider)
 		{
 			m_Point = point;
-			m_Normal = normal;
 			m_Distance = distance;
 			m_Collider = collider;
 		}

@@ -93,7 +93,7 @@ namespace UnityEngine
 			{
 				object result = method.Invoke(target, BindingFlags.DoNotWrapExceptions, null, args, null);
 				IEnumerator routine = result as IEnumerator;
-				if (routine != null && target) Coroutines.Start(target, routine, method.Name);
+				if (routine != null && target) Coroutines.Start(target, routine);
 			}
 			catch (Exception e)
 			{

@@ -21,9 +21,9 @@ namespace UnityEngine
 		public Coroutine StartCoroutine(IEnumerator routine)
 		{
 			if (routine == null) throw new NullReferenceException("routine is null");
-			return Coroutines.Start(this, routine, null);
+			return Coroutines.Start(this, routine);
 		}
 
-		public void StopAllCoroutines() { Coroutines.Stop(this, null); }
+		public void StopAllCoroutines() { Coroutines.Stop(this); }
 	}
 }

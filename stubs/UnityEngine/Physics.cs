@@ -11,9 +11,7 @@ namespace UnityEngine
 	{
 		public static Vector3 gravity = new Vector3(0f, -9.81f, 0f);
 
-		static readonly int[] s_IgnoredLayers = new int[32];
 
-		public static bool GetIgnoreLayerCollision(int layer1, int layer2) { return (s_IgnoredLayers[layer1] & (1 << layer2)) != 0; }
 
 		// ---- raycasts ----
 
@@ -131,7 +129,6 @@ namespace UnityEngine
 					if (a.body == null && b.body == null) continue;
 					if (a.body != null && ReferenceEquals(a.body, b.body)) continue;
 					if (a.min.x > b.max.x || a.max.x < b.min.x || a.min.y > b.max.y || a.max.y < b.min.y || a.min.z > b.max.z || a.max.z < b.min.z) continue;
-					if (GetIgnoreLayerCollision(a.collider.gameObject.layer, b.collider.gameObject.layer)) continue;
 					Pair p;
 					p.a = a.collider;
 					p.b = b.collider;
@@ -182,16 +179,9 @@ namespace UnityEngine
 			else
 			{
 				string message = enter ? "OnCollisionEnter" : "OnCollisionExit";
-				Vector3 va = Velocity(p.a), vb = Velocity(p.b);
-				SendTo(p.a, message, new Collision(p.b, vb - va));
-				SendTo(p.b, message, new Collision(p.a, va - vb));
+				SendTo(p.a, message, new Collision(p.b));
+				SendTo(p.b, message, new Collision(p.a));
 			}
-		}
-
-		static Vector3 Velocity(Collider c)
-		{
-			Rigidbody body = c.attachedRigidbody;
-			return body != null ? body.velocity : Vector3.zero;
 		}
 
 		// To the collider's object, and to its rigidbody's object when that is another one.

@@ -11,7 +11,6 @@ namespace UnityEngine
 		Vector3 m_Torque;
 		Vector3 m_CenterOfMass;
 		bool m_CenterOfMassSet;
-		bool m_Sleeping;
 
 		public float mass { get; set; } = 1f;
 		public float drag { get; set; }
@@ -21,7 +20,7 @@ namespace UnityEngine
 		public bool freezeRotation { get; set; }
 		public float maxAngularVelocity { get; set; } = 7f;
 
-		public Vector3 velocity { get { return m_Velocity; } set { m_Velocity = value; m_Sleeping = false; } }
+		public Vector3 velocity { get { return m_Velocity; } set { m_Velocity = value; } }
 
 		public Vector3 centerOfMass
 		{
@@ -33,7 +32,6 @@ namespace UnityEngine
 
 		public void AddForce(Vector3 force, ForceMode mode)
 		{
-			m_Sleeping = false;
 			float m = mass > 0f ? mass : 1f;
 			switch (mode)
 			{
@@ -49,7 +47,6 @@ namespace UnityEngine
 
 		public void AddTorque(Vector3 torque, ForceMode mode)
 		{
-			m_Sleeping = false;
 			float m = mass > 0f ? mass : 1f;
 			switch (mode)
 			{
@@ -80,7 +77,7 @@ namespace UnityEngine
 
 		internal void Step(float dt)
 		{
-			if (isKinematic || m_Sleeping || dt <= 0f) return;
+			if (isKinematic || dt <= 0f) return;
 			m_Velocity += m_Force * dt;
 			if (useGravity) m_Velocity += Physics.gravity * dt;
 			m_AngularVelocity += m_Torque * dt;

@@ -69,12 +69,9 @@ public class UICheckbox : MonoBehaviour
 
 public class UISlider : IgnoreTimeScale
 {
-	public enum Direction { Horizontal }
-
 	public static UISlider current;
 
 	public Transform foreground;
-	public Direction direction = Direction.Horizontal;
 	public Vector2 fullSize = Vector2.zero;
 	public GameObject eventReceiver;
 	public string functionName = "OnSliderChange";
@@ -122,8 +119,7 @@ public class UISlider : IgnoreTimeScale
 		else if (foreground != null)
 		{
 			Vector3 scale = foreground.localScale;
-			if (direction == Direction.Horizontal) scale.x = fullSize.x * after;
-			else scale.y = fullSize.y * after;
+			scale.x = fullSize.x * after;
 			foreground.localScale = scale;
 		}
 

@@ -88,10 +88,7 @@ public class UIAnchor : MonoBehaviour
 
 public class UITable : MonoBehaviour
 {
-	public enum Direction { Down }
-
 	public int columns = 0;
-	public Direction direction = Direction.Down;
 	public Vector2 padding = Vector2.zero;
 	public bool sorted = false;
 	public bool hideInactive = true;
@@ -122,7 +119,7 @@ public class UITable : MonoBehaviour
 	}
 
 	// Rows of `columns` cells (one row when 0). Each column is as wide as its widest child and each row as tall as
-	// its tallest; a child's widget bounds are placed at the top-left of its cell (bottom-left going Up), plus padding.
+	// its tallest; a child's widget bounds are placed at the top-left of its cell, plus padding.
 	public void Reposition()
 	{
 		List<Transform> list = children;
@@ -157,7 +154,7 @@ public class UITable : MonoBehaviour
 				if (i >= list.Count) break;
 				Vector3 pos = list[i].localPosition;
 				pos.x = x + padding.x - mins[i].x;
-				pos.y = direction == Direction.Down ? -(y + padding.y) - maxs[i].y : y + padding.y - mins[i].y;
+				pos.y = -(y + padding.y) - maxs[i].y;
 				list[i].localPosition = pos;
 				x += colWidth[c] + 2f * padding.x;
 			}

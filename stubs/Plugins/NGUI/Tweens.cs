@@ -19,14 +19,11 @@ namespace AnimationOrTween
 
 public abstract class UITweener : IgnoreTimeScale
 {
-	public enum Style { Once }
-
 	public delegate void OnFinished(UITweener tween);
 
 	// The tween whose finish is being reported (valid inside onFinished / callWhenFinished).
 	public static UITweener current;
 
-	public Style style = Style.Once;
 	public bool ignoreTimeScale = true;
 	public float delay = 0f;
 	public float duration = 1f;
@@ -76,7 +73,7 @@ public abstract class UITweener : IgnoreTimeScale
 		float step = amountPerDelta;
 		mFactor += step * delta;
 
-		if (style == Style.Once && (mFactor >= 1f || mFactor <= 0f) && delta > 0f)
+		if ((mFactor >= 1f || mFactor <= 0f) && delta > 0f)
 		{
 			mFactor = Mathf.Clamp01(mFactor);
 			Sample(mFactor, true);

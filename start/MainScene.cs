@@ -36,8 +36,9 @@ public partial class MainScene
 		sounds.table = new SoundTable._TableItem[keys.Length];
 		for (int i = 0; i < keys.Length; i++)
 			sounds.table[i] = new SoundTable._TableItem { key = keys[i], sound = Scenes.Clip(keys[i], 0.5f) };
-		// The sound option reaches the pooled sources that SoundTable adds beside this one.
-		soundTable.AddComponent<AudioSource>().playOnAwake = false;
+		// The sound option reaches the pooled sources that SoundTable adds beside this one; the first
+		// source is there before the pool, for a mute that comes first.
+		soundTable.AddComponent<AudioSource>();
 		soundTable.AddComponent<VolumeControl>().soundType = VolumeControl.SoundType.Sound;
 
 		// Cameras: the landing camera looking at the bot from the front-side, the gameplay camera

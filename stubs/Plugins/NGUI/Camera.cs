@@ -1,12 +1,11 @@
 // Stand-in for the NGUI 2.x add-on: UICamera, the event system on the UI cameras. Touches and the mouse are
-// ray-cast into the scene's colliders and become OnHover/OnPress/OnClick messages on the object hit; the selected object gets OnSelect, and keyboard/controller keys become OnKey or a click on it.
+// ray-cast into the scene's colliders and become OnHover/OnPress/OnClick messages on the object hit; the selected
+// object gets OnSelect, and keyboard/controller keys become OnKey or a click on it.
 using System.Collections.Generic;
 using UnityEngine;
 
 public class UICamera : MonoBehaviour
 {
-	public enum ClickNotification { None, Always }
-
 	// State of one finger, the mouse, or a simulated touch.
 	public class MouseOrTouch
 	{
@@ -14,7 +13,6 @@ public class UICamera : MonoBehaviour
 		public Vector2 delta;
 		public GameObject current;
 		public GameObject pressed;
-		public ClickNotification clickNotification = ClickNotification.Always;
 	}
 
 	public static UICamera current;
@@ -210,7 +208,6 @@ public class UICamera : MonoBehaviour
 		if (pressed)
 		{
 			touch.pressed = touch.current;
-			touch.clickNotification = ClickNotification.Always;
 			Notify(touch.pressed, "OnPress", true);
 			selectedObject = touch.pressed;
 		}
@@ -221,7 +218,7 @@ public class UICamera : MonoBehaviour
 			if (go != null)
 			{
 				Notify(go, "OnPress", false);
-				if (touch.current == go && touch.clickNotification != ClickNotification.None) Notify(go, "OnClick", null);
+				if (touch.current == go) Notify(go, "OnClick", null);
 			}
 			touch.pressed = null;
 		}

@@ -317,8 +317,10 @@ public partial class MainScene
 		return Toggle(name, group);
 	}
 
+	// A total-gems label: it shows the saved total, and the totalCoins setter keeps it so.
 	void GemLabel(UILabel label, Transform gem)
 	{
+		label.text = string.Empty + PlayerInventory.totalCoins;
 		gemLabels.Add(new SessionController._EndGame._GemAndLabel { label = label, gem = gem });
 	}
 

@@ -117,6 +117,10 @@ public partial class MainScene
 		Volume(menu, VolumeControl.SoundType.Sound, "sound", -140);
 		Scenes.MessageButton("master reset", menu, session.gameObject, "MasterReset", 0, -200, "reset progress");
 		session.sellMissions.mainMenuBackButton = Scenes.Button("main menu back", menu, 0, -260, "back").AddComponent<UIButtonKeys>();
+		// Back closes the menu as a tap on the pull-down button does.
+		UIForwardEvents back = session.sellMissions.mainMenuBackButton.gameObject.AddComponent<UIForwardEvents>();
+		back.target = l.pulldownButton;
+		back.onPress = back.onClick = true;
 		// Its back key is off (it never enters the back stack), but it wakes with the scene and so
 		// sets up the back-key manager that SessionController asks about.
 		session.sellMissions.mainMenuBackButton.gameObject.AddComponent<UIBackButtonKeys>().enabled = false;

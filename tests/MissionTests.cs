@@ -72,19 +72,20 @@ public class MissionTests
 	}
 
 	[Fact]
-	public void SellingAllMissionsGives5000GemsAndANewSet()
+	public void SellingAllMissionsShowsTheTotalAndGives5000GemsAndANewSet()
 	{
-		string prefs = Game.SavedPrefs("s currentMissions 99|99|99", "s clearedMissions 1|2|3|4|5|6|7|8|9|10|11|12|13");
+		string prefs = Game.SavedPrefs("i totalCoins 100", "s currentMissions 99|99|99", "s clearedMissions 1|2|3|4|5|6|7|8|9|10|11|12|13");
 		string[] shows = Game.Run("wait 2; click pulldown button; wait 1; click main menu sell missions; wait 1; show; click sell missions no; wait 1; show; " +
 			"click main menu sell missions; wait 1; click sell missions yes; wait 5; " + Continue + "wait 3; show", prefs).Split("state: ");
 
 		Assert.Contains("sell missions question: No more missions!", shows[0]);
+		Assert.Contains("sell missions gems label: 100", shows[0]);
 		Assert.DoesNotContain("sell missions question", shows[1]);
 		Assert.Contains("main menu sell missions/Label: sell missions", shows[1]);
 		Assert.Contains("missions: 99,99,99", shows[2]);
 		Assert.DoesNotContain("main menu sell missions", shows[2]);
 		Assert.Contains("landing missions/mission 1/description: Run 300m in total", shows[2]);
-		Assert.Equal(5000, Game.Value("state: " + shows[3], "total gems"));
+		Assert.Equal(5100, Game.Value("state: " + shows[3], "total gems"));
 		Assert.Contains("missions: 1,2,3", shows[3]);
 		Assert.Contains("currentMissions\t1|2|3", File.ReadAllText(prefs));
 	}

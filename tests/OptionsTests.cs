@@ -5,9 +5,9 @@ using Xunit;
 public class OptionsTests
 {
 	[Fact]
-	public void PulldownOpensAndClosesAndBackAsksToQuit()
+	public void PulldownOpensAndItsBackButtonClosesItAndBackAsksToQuit()
 	{
-		string output = Game.Run("wait 2; click pulldown button; wait 1; show; click pulldown button; wait 1; key Escape; wait 0.5; show; key Escape; wait 0.5; show; key Escape; wait 0.5; click exit yes; wait 1; show");
+		string output = Game.Run("wait 2; click pulldown button; wait 1; show; click main menu back; wait 1; key Escape; wait 0.5; show; key Escape; wait 0.5; show; key Escape; wait 0.5; click exit yes; wait 1; show");
 
 		string[] shows = output.Split("state: ");
 		Assert.Contains("pulldown menu/master reset/Label: reset progress", shows[0]);

@@ -116,6 +116,32 @@ public class ServicesTests
 		Assert.Equal(7, Game.Value(states.Last(), "height"));
 	}
 
+	// Notes the ambient light in force as its camera renders.
+	class RenderProbe : UnityEngine.MonoBehaviour
+	{
+		public List<UnityEngine.Color> seen = new List<UnityEngine.Color>();
+
+		void OnPreRender() { seen.Add(UnityEngine.RenderSettings.ambientLight); }
+	}
+
+	[Fact]
+	public void LaptopCameraRendersWithItsOwnAmbientLightUntilTheRunTurnsItOff()
+	{
+		InProcess.Play(Game.SavedPrefs());
+		UnityEngine.Camera laptop = ((CameraRenderSettings)UnityEngine.Object.FindObjectOfType(typeof(CameraRenderSettings))).camera;
+		UnityEngine.Color scene = UnityEngine.RenderSettings.ambientLight;
+		RenderProbe probe = laptop.gameObject.AddComponent<RenderProbe>();
+		UnityEngine.Engine.Step();
+
+		Assert.Equal(new[] { new UnityEngine.Color(0.4f, 0.4f, 0.5f, 1) }, probe.seen);
+		Assert.Equal(scene, UnityEngine.RenderSettings.ambientLight);
+		// Once the run begins the game turns the laptop camera off: it renders no more.
+		InProcess.Do("click start trigger; wait 6");
+		int frames = probe.seen.Count;
+		InProcess.Do("wait 1");
+		Assert.Equal(frames, probe.seen.Count);
+	}
+
 	[Fact]
 	public void DeveloperHelpersDoubleSpeedLogPauseAndRestart()
 	{

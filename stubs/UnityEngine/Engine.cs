@@ -1,7 +1,7 @@
 // Stand-in for the Unity engine (UnityEngine): the host's side of the engine (not a Unity API). The host
 // registers scene builders, runs frames, makes prefab assets, and reads every line of output through Print.
 // A frame: time and input advance, MOGA events arrive, Start runs for new scripts, physics, Update,
-// coroutines, LateUpdate, sounds, then destroys and a pending scene load.
+// coroutines, LateUpdate, rendering, sounds, then destroys and a pending scene load.
 using System;
 using System.Collections.Generic;
 
@@ -47,6 +47,7 @@ namespace UnityEngine
 			{
 				if (mb.m_EnabledNotified && mb.m_Started && !mb.m_Destroyed) Messages.Call(mb, mb.m_Methods.LateUpdateFn);
 			}
+			Render();
 			AudioSource.UpdateAll();
 			ProcessDestroys();
 			if (s_PendingLevel >= 0)
@@ -75,6 +76,19 @@ namespace UnityEngine
 				Messages.Call(mb, mb.m_Methods.Start, null);
 			}
 			s_ToStart.Clear();
+		}
+
+		// Rendering kept plain: each enabled camera's enabled behaviours get OnPreRender, then OnPostRender.
+		static void Render()
+		{
+			foreach (Object o in FindObjectsOfType(typeof(Camera)))
+			{
+				Camera camera = (Camera)o;
+				if (!camera.enabled) continue;
+				MonoBehaviour[] behaviours = camera.GetComponents<MonoBehaviour>();
+				foreach (MonoBehaviour mb in behaviours) if (mb.m_EnabledNotified && !mb.m_Destroyed) Messages.Invoke(mb, "OnPreRender", null);
+				foreach (MonoBehaviour mb in behaviours) if (mb.m_EnabledNotified && !mb.m_Destroyed) Messages.Invoke(mb, "OnPostRender", null);
+			}
 		}
 
 		// Sends OnApplicationPause(paused), then OnApplicationFocus(!paused), to every live object.

@@ -1,5 +1,5 @@
 // Stand-in for the NGUI 2.x add-on: the button scripts that react to UICamera's events (OnHover, OnPress, OnClick,
-// OnKey): UIButtonColor, UIButton, UIButtonMessage, UIButtonTween, UIButtonKeys.
+// OnKey): UIButtonColor, UIButton, UIButtonMessage, UIButtonTween, UIButtonKeys, UIForwardEvents.
 using UnityEngine;
 using AnimationOrTween;
 
@@ -239,4 +239,16 @@ public class UIButtonKeys : MonoBehaviour
 	{
 		if (next != null && next.enabled && NGUITools.GetActive(next.gameObject)) UICamera.selectedObject = next.gameObject;
 	}
+}
+
+// Passes the chosen events it receives on to target, as if they had reached target.
+public class UIForwardEvents : MonoBehaviour
+{
+	public GameObject target;
+	public bool onPress = false;
+	public bool onClick = false;
+
+	void OnPress(bool isPressed) { if (onPress && target != null) target.SendMessage("OnPress", isPressed, SendMessageOptions.DontRequireReceiver); }
+
+	void OnClick() { if (onClick && target != null) target.SendMessage("OnClick", SendMessageOptions.DontRequireReceiver); }
 }

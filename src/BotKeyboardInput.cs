@@ -1,4 +1,5 @@
 using UnityEngine;
+using System.Collections.Generic;
 
 public class BotKeyboardInput : BotInputBase
 {
@@ -22,6 +23,7 @@ public class BotKeyboardInput : BotInputBase
 	}
 
 	public BotKeyboardInput.Keys[] keysets;
+	HashSet<string> heldAxes = new HashSet<string>();
 
 	public override void UpdateSecondary()
 	{
@@ -55,18 +57,25 @@ public class BotKeyboardInput : BotInputBase
 				int axisIndex = int.Parse(key.Substring(15));
 				
 				var val = Input.GetAxis("joystick axis " + axisIndex);
+				var held = false;
 				if (dir == '-')
 				{
 					if (val < -0.3f)
-						return true;
+						held = true;
 				}
 				else if (dir == '+')
 				{
 					if (val > 0.3f)
-						return true;
+						held = true;
 				}
 				
-				return false;
+				// pressed only on the frame the axis goes past its threshold, as a key
+				if (!held)
+					heldAxes.Remove(key);
+				else if (heldAxes.Add(key))
+					return true;
+				
+				continue;
 			}
 
 			if (Input.GetKeyDown(key))

@@ -271,7 +271,7 @@ public class BotMOGAInput : BotInputBase, MOGAController.IAxisEventReceiver, MOG
 		float val = selectMax(currentLXValue, currentRXValue);
 		val = Mathf.Sign(val) * Mathf.Pow(Mathf.Abs(val), 1.8f);
 	
-		if (Mathf.Abs(val) < 0.01f)
+		if (Mathf.Abs(val) < 0.01f || !useAnalogMovement)
 		{
 			touchInput.autoSnap = true;
 		}

@@ -358,9 +358,8 @@ public class MOGAController : MonoBehaviour
 		// Initialize the Java library
 		//-------------------------------
 		
-		AndroidJavaClass jcPlayer = new AndroidJavaClass("com.unity3d.player.UnityPlayer");
-		AndroidJavaObject ajoActivity = jcPlayer.GetStatic<AndroidJavaObject>( "currentActivity" );
-			
+		using ( AndroidJavaClass jcPlayer = new AndroidJavaClass("com.unity3d.player.UnityPlayer") )
+		using ( AndroidJavaObject ajoActivity = jcPlayer.GetStatic<AndroidJavaObject>( "currentActivity" ) )
 		using ( AndroidJavaClass ajcController = new AndroidJavaClass("com.bda.controller.Controller") )
 		{
 			javaController = ajcController.CallStatic< AndroidJavaObject >( "getInstance", ajoActivity );
@@ -370,7 +369,7 @@ public class MOGAController : MonoBehaviour
 		{
 			// Failure!
 			Debug.LogError( "[MOGAController] init failed!" );
-			_instance = null;
+			initFailed = true;
 			return;
 		}
 		
@@ -396,8 +395,9 @@ public class MOGAController : MonoBehaviour
 		System.IntPtr methodID = AndroidJNI.GetMethodID( javaController.GetRawClass(), "setListener",
 			"(Lcom/bda/controller/ControllerListener;Landroid/os/Handler;)V" );
 		object[] parameters = new object[2]{ jDelegate, null };
-		AndroidJNI.CallVoidMethod( javaController.GetRawObject(), methodID,
-			AndroidJNIHelper.CreateJNIArgArray( parameters ) );
+		jvalue[] args = AndroidJNIHelper.CreateJNIArgArray( parameters );
+		AndroidJNI.CallVoidMethod( javaController.GetRawObject(), methodID, args );
+		AndroidJNIHelper.DeleteJNIArgArray( parameters, args );
 	}
 	
 	//--------------------
@@ -416,7 +416,8 @@ public class MOGAController : MonoBehaviour
 				_instance = go.AddComponent<MOGAController>();
 			}
 			
-			return _instance;
+			// null when the Java library failed to initialize; its component stays, so init isn't retried on every call
+			return _instance.initFailed ? null : _instance;
 		}
 	}
 	
@@ -424,6 +425,7 @@ public class MOGAController : MonoBehaviour
 	// Java data
 	//--------------------
 	private readonly AndroidJavaObject javaController;
+	private bool initFailed;
 	
 	//--------------------
 	// Button state
@@ -462,7 +464,7 @@ public class MOGAController : MonoBehaviour
 	{
 		if ( focus )
 		{
-			instance.javaController.Call("onResume");
+			javaController.Call("onResume");
 			
 			// Set all values
 			isConnected_cached = getState_internal( MOGAController.STATE_CONNECTION ) == MOGAController.ACTION_CONNECTED;
@@ -471,13 +473,13 @@ public class MOGAController : MonoBehaviour
 		}
 		else
 		{
-			instance.javaController.Call("onPause");
+			javaController.Call("onPause");
 		}
 	}
 	
 	private void OnDestroy()
 	{
-		instance.javaController.Call("exit");
+		javaController.Call("exit");
 	}
 	
 	private void LateUpdate()
@@ -517,7 +519,8 @@ public class MOGAController : MonoBehaviour
 			// Update listeners
 			for ( int i = 0; i < buttonListeners.Count; i++ )
 			{
-				if ( buttonListeners[i] == null )
+				// Equals( null ) also sees a destroyed Unity object
+				if ( buttonListeners[i] == null || buttonListeners[i].Equals( null ) )
 				{
 					// Remove the listener at position i
 					buttonListeners.RemoveAt( i-- );
@@ -555,12 +558,12 @@ public class MOGAController : MonoBehaviour
 			if ( i != -1 )
 				splatMessage[1] = splatMessage[1].Substring( 0, i ) + '.' + splatMessage[1].Substring( i + 1 );
 			
-			float value = float.Parse( splatMessage[1] );
+			float value = float.Parse( splatMessage[1], System.Globalization.CultureInfo.InvariantCulture );
 			
 			// Update listeners
 			for ( int i2 = 0; i2 < axisListeners.Count; i2++ )
 			{
-				if ( axisListeners[i2] == null )
+				if ( axisListeners[i2] == null || axisListeners[i2].Equals( null ) )
 				{
 					axisListeners.RemoveAt( i2-- );
 					continue;

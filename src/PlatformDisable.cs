@@ -68,7 +68,7 @@ public class PlatformDisable : MonoBehaviour
 			foreach (var c in targetColliders)
 				c.enabled = enabled;
 
-		if (targetObjects != null)
+		if (targetObjects != null && !enabled)
 			foreach (var o in targetObjects)
 				Destroy(o);
 	}
@@ -179,7 +179,7 @@ public class PlatformDisable : MonoBehaviour
 		if (disableOnAndroidTablet && AndroidNaturalOrientation.GetDeviceDefaultOrientation() == AndroidNaturalOrientation.LANDSCAPE)
 			Disable();
 
-		if (disableOnAndroidPhone && disableOnAndroidTablet)
+		if (disableOnAndroidPhone && disableOnAndroidTablet && Application.platform == RuntimePlatform.Android)
 			Disable();
 
 		// PC

@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Globalization;
 using System.Linq;
 using System.Text.RegularExpressions;
 using Xunit;
@@ -90,6 +91,64 @@ public class ServicesTests
 		Assert.Contains("touch prompt: drag a wheel to steer", shows[0] + shows[1]);
 		Assert.DoesNotContain("touch prompt", shows[2] + shows[3]);
 		Assert.Contains("moga pull label: [MOGA_Y] to open", shows[2]);
+	}
+
+	[Fact]
+	public void MogaStickSteersAlikeUnderACommaDecimalCulture()
+	{
+		CultureInfo culture = CultureInfo.CurrentCulture;
+		CultureInfo.CurrentCulture = new CultureInfo("de-DE");
+		try
+		{
+			InProcess.Play(Game.SavedPrefs());
+			InProcess.Do("moga connect pocket; click start trigger; wait 5; moga axis 0 0.5; wait 0.1");
+			// Half a push moves the bot a little to the right, not to the road's edge.
+			Assert.InRange(BotController.instance.GetComponent<BotAnatomy>().middleLeg.referencePoint.position.x, 3.05f, 3.5f);
+		}
+		finally { CultureInfo.CurrentCulture = culture; }
+	}
+
+	// Counts the MOGA events it gets.
+	class MogaProbe : UnityEngine.MonoBehaviour, MOGAController.IButtonEventReceiver, MOGAController.IAxisEventReceiver
+	{
+		public int events;
+		public void ButtonMoved(MOGAController.MOGAButtons button, int action) { events++; }
+		public void AxisMoved(int axis, float value) { events++; }
+	}
+
+	[Fact]
+	public void DestroyedMogaListenerGetsNoMoreEvents()
+	{
+		InProcess.Play(Game.SavedPrefs());
+		MogaProbe probe = new UnityEngine.GameObject("probe").AddComponent<MogaProbe>();
+		MOGAController.AddButtonListener(probe);
+		MOGAController.AddAxisListener(probe);
+		InProcess.Do("moga connect pocket; moga button X down; moga axis 0 0.2");
+		UnityEngine.Object.Destroy(probe.gameObject);
+		InProcess.Do("wait 0.1; moga button X up; moga axis 0 0");
+
+		Assert.Equal(2, probe.events);
+	}
+
+	// A tablet-only object that a controller keeps: it goes without a controller, stays with one.
+	[Fact]
+	public void PlatformDisableKeepsItsObjectWhileAControllerIsInUse()
+	{
+		InProcess.Play(Game.SavedPrefs());
+		PlatformDisable touchOnly = TabletHiddenUnlessController();
+		InProcess.Do("wait 0.1; moga connect pocket; wait 0.1");
+		PlatformDisable withController = TabletHiddenUnlessController();
+		InProcess.Do("wait 0.1");
+
+		Assert.True(touchOnly == null);
+		Assert.True(withController != null);
+	}
+
+	static PlatformDisable TabletHiddenUnlessController()
+	{
+		PlatformDisable p = new UnityEngine.GameObject("controller hint").AddComponent<PlatformDisable>();
+		p.disableOnAndroidTablet = p.keepEnabledIfUsingController = true;
+		return p;
 	}
 
 	[Fact]

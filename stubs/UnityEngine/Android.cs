@@ -76,6 +76,9 @@ namespace UnityEngine
 			}
 			return result;
 		}
+
+		// The array holds no references of its own here (objects are handles into the table).
+		public static void DeleteJNIArgArray(object[] args, jvalue[] jniArgs) { }
 	}
 
 	// The Java side: object and method handles, and the classes MOGAController talks to.

@@ -1,6 +1,6 @@
 /*
  * The first BGM to run Start becomes the static instance and is kept across scene loads; later
- * copies leave instance unchanged and are not made persistent.
+ * copies leave instance unchanged and destroy their own object, so the music plays once.
  */
 using UnityEngine;
 
@@ -20,6 +20,8 @@ public class BGM : MonoBehaviour
             instance = this;
             DontDestroyOnLoad( this );
         }
+        else
+            Destroy( gameObject );
     }
     
     void Update()

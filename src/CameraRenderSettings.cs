@@ -1,7 +1,7 @@
 /*
- * Gives one camera its own fog and ambient light. Before that camera renders, the global
- * RenderSettings values are saved and replaced with this component's values. After rendering they
- * are put back, so other cameras keep the scene's settings.
+ * Gives one camera its own fog, ambient light, halo and flare strength. Before that camera
+ * renders, the global RenderSettings values are saved and replaced with this component's values.
+ * After rendering they are put back, so other cameras keep the scene's settings.
  */
 using UnityEngine;
 
@@ -37,12 +37,16 @@ public class CameraRenderSettings : MonoBehaviour {
 		_global_fogDensity = RenderSettings.fogDensity;
 		
 		_global_ambientLight = RenderSettings.ambientLight;
+		_global_haloStrength = RenderSettings.haloStrength;
+		_global_flareStrength = RenderSettings.flareStrength;
 		
 		RenderSettings.fog = fog;
 		RenderSettings.fogColor = fogColor;
 		RenderSettings.fogDensity = fogDensity;
 		
 		RenderSettings.ambientLight = ambientLight;
+		RenderSettings.haloStrength = haloStrength;
+		RenderSettings.flareStrength = flareStrength;
 		
 		// Marks that the globals were swapped, so OnPostRender restores only after a matching
 		// OnPreRender.
@@ -59,6 +63,8 @@ public class CameraRenderSettings : MonoBehaviour {
 		RenderSettings.fogDensity = _global_fogDensity;
 		
 		RenderSettings.ambientLight = _global_ambientLight;
+		RenderSettings.haloStrength = _global_haloStrength;
+		RenderSettings.flareStrength = _global_flareStrength;
 		
 		dirty = false;
 	}

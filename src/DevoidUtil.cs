@@ -17,7 +17,8 @@ public class DevoidUtil : MonoBehaviour
 	public delegate void		InvokeLaterFuncNoParams();
 	/// <summary>
 	/// Shared by every caller; an entry is added when a fade starts and removed when its weight
-	/// reaches zero.
+	/// reaches zero. An entry whose coroutine was stopped with its owner no longer steps and so
+	/// no longer counts as running.
 	/// </summary>
 	private static List<Crossfade> crossfades = new List<Crossfade>();
 	
@@ -276,6 +277,7 @@ public class DevoidUtil : MonoBehaviour
 
 		while( state != null && state.weight > 0.0001f )
 		{
+			cf.frame = Time.frameCount;
 			elapsed += Time.deltaTime;
 			
 			// Weight falls linearly from its start value to zero over time seconds: with time 0.3
@@ -285,7 +287,8 @@ public class DevoidUtil : MonoBehaviour
 			yield return null;
 		}
 		
-		state.weight = 0;
+		if( state != null )
+			state.weight = 0;
 		crossfades.Remove (cf);
 		if( state != null )
 		{
@@ -296,11 +299,11 @@ public class DevoidUtil : MonoBehaviour
 	
 	public static void CrossfadeStop( MonoBehaviour owner, Animation anim, string clip, float time = 0.3f )
 	{
-		// A fade already running for the same animation and clip is left alone and no second one
-		// starts.
+		// A fade already running (it stepped this frame or the last) for the same animation and
+		// clip is left alone and no second one starts.
 		foreach( Crossfade cf in crossfades )
 		{
-			if( cf.IsEqual( anim, clip ) )
+			if( cf.IsEqual( anim, clip ) && cf.frame >= Time.frameCount - 1 )
 			{
 				return;
 			}
@@ -347,6 +350,7 @@ public class DevoidUtil : MonoBehaviour
 	{
 		Animation anim;
 		string clip;
+		public int frame;
 		
 		public Crossfade( Animation anim, string clip )
 		{

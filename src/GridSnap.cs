@@ -23,7 +23,7 @@ public class GridSnap : MonoBehaviour {
 
     float snapDim (float val, float baseVal, float step, float bias) {
         float coords = (val - baseVal) / step + bias;
-        float f = (coords - Mathf.Floor(coords)) / step;
+        float f = coords - Mathf.Floor(coords);
         if(f <= 0.5f) {
             return baseVal + (0f + Mathf.Floor(coords)) * step;
         } else {

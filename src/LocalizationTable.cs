@@ -59,7 +59,8 @@ public class LocalizationTable : ScriptableObject
 			texts = new LocalizedText[1];
 			texts[0] = new LocalizedText();
 			texts[0].id = GenerateNewID();
-			texts[0].userId = "new_string_id"+UnityEngine.Random.Range( 0, 100000 ).ToString();
+			// The engine's Random may not be called from a ScriptableObject constructor.
+			texts[0].userId = "new_string_id"+new System.Random().Next( 0, 100000 ).ToString();
 			texts[0].units = new LocalizedUnit[1];
 			texts[0].units[0] = new LocalizedUnit();
 			texts[0].units[0].text = "Example Text";
@@ -162,9 +163,9 @@ public class LocalizationTable : ScriptableObject
 	{
 		foreach( SystemLanguageMapping slm in systemLanguageMapping )
 		{
-			if( slm.systemLanguage.Equals( Application.systemLanguage ) )
+			// A mapping to a language the table does not support falls through to the default.
+			if( slm.systemLanguage.Equals( Application.systemLanguage ) && SetCurrentLanguage( slm.tableLanguage ) )
 			{
-				SetCurrentLanguage( slm.tableLanguage );
 				return;
 			}
 		}
@@ -255,6 +256,8 @@ public class LocalizationTable : ScriptableObject
 
 	public void Remove( string id )
 	{
+		if( GetIndexOf( id ) == -1 )
+			return;
 		LocalizedText[] newTexts = new LocalizedText[texts.Length-1];
 		int n = 0;
 		for( int i = 0; i < texts.Length; i++ )

@@ -6,14 +6,14 @@ public class MaterialSwap : BotDecoration
 	public Renderer[] meshesToSwap;
 	public Material newMaterial;
 	public Material vanillaMaterial;
-	Material oldMaterial;
+	Material[] oldMaterial;
 	
 	public override void Activate ()
 	{
 		foreach(Renderer m in meshesToSwap)
 		{
             if (oldMaterial == null)
-                oldMaterial = m.sharedMaterial;
+                oldMaterial = System.Array.ConvertAll(meshesToSwap, r => r.sharedMaterial);
 			m.material = newMaterial;
 		}
 	}
@@ -34,9 +34,9 @@ public class MaterialSwap : BotDecoration
             return;
         }
 
-		foreach(Renderer m in meshesToSwap)
+		for(int i = 0; i < meshesToSwap.Length; i++)
 		{
-            m.material = oldMaterial;
+            meshesToSwap[i].material = oldMaterial[i];
 		}
         oldMaterial = null;
 	}

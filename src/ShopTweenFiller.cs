@@ -42,7 +42,7 @@ public class ShopTweenFiller : MonoBehaviour
                 {
                     // A child's own description is skipped, so only the other children's
                     // descriptions are reversed by its button.
-                    if( otherObj != target.gameObject )
+                    if( target == null || otherObj != target.gameObject )
                     {
                         // This adds one component per sibling description: with three children,
                         // each button receives two tweens.

@@ -101,6 +101,7 @@ public class SoundTable : MonoBehaviour
 		{
 			StartCoroutine(PlaySoundCR(source, clip, duration));
 		}
+		else sources.Enqueue(source);
 	}
 	
 	public static void PlaySound(string name)

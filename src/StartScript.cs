@@ -110,7 +110,7 @@ public class StartScript : MonoBehaviour {
 			yield break;
 		if(Mathf.Abs(widget.alpha - endAlpha) < 0.001f)
 		{
-			widget.alpha = 1;
+			widget.alpha = endAlpha;
 			yield break;
 		}
 		

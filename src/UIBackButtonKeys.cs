@@ -1,6 +1,8 @@
 /*
  * Routes the back input to the most recently enabled back button. Every instance pushes itself
- * onto a shared static stack when enabled, and pops itself when pressed or clicked while on top.
+ * onto a shared static stack when enabled, leaves it when disabled or destroyed, and pops itself
+ * when pressed or clicked while on top (the manager's simulated back press leaves that to its
+ * actionOnBack).
  * The first Awake creates one persistent manager instance, which sits below all others. Only the
  * manager's Update acts on menuBackDown: it takes the top button, optionally pops it, and
  * simulates a press and release on it through its UICamera.
@@ -8,6 +10,7 @@
 using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
+using System.Linq;
 
 /// <summary>
 /// UIButtonKeys that will act on back action from secondary inputs (Escape).
@@ -54,6 +57,11 @@ public class UIBackButtonKeys : MonoBehaviour
         stack.Push( this );
     }
 
+    void OnDisable ()
+    {
+        stack = new Stack<UIBackButtonKeys>( stack.Where( b => b != this ).Reverse() );
+    }
+
     /// <summary>
     /// True when the top of the stack is the manager instance.
     /// </summary>
@@ -74,8 +82,8 @@ public class UIBackButtonKeys : MonoBehaviour
         if( pressed )
         {
             // A button pops itself only when it is on top, so pressing an older button leaves
-            // newer entries in place.
-            if( stack.Peek() == this )
+            // newer entries in place; the manager's simulated press keeps to actionOnBack.
+            if( stack.Peek() == this && UICamera.currentTouch != manager.myTouch )
             {
                 stack.Pop();
             }
@@ -84,7 +92,7 @@ public class UIBackButtonKeys : MonoBehaviour
 
     void OnClick()
     {
-        if( stack.Peek() == this )
+        if( stack.Peek() == this && UICamera.currentTouch != manager.myTouch )
         {
             stack.Pop();
         }

@@ -64,23 +64,30 @@ public class VolumeControl : MonoBehaviour {
 	
 	public void Mute(bool immediate = false)
 	{
-		if (immediate) audio.volume = 0f;
+		if (immediate) SetSourceVolumes(0f);
 		muted = true;
 		updating = true;
 	}
 	
 	public void UnMute(bool immediate = false)
 	{
-		if (immediate) audio.volume = volume;
+		if (immediate) SetSourceVolumes(volume);
 		muted = false;
 		updating = true;
 	}
 	
 	public void SetVolume(float volume, bool immediate = false)
 	{
-		if (immediate) audio.volume = volume;
+		if (immediate) SetSourceVolumes(volume);
 		this.volume = volume;
 		updating = true;
+	}
+	
+	// Immediate changes go to every source this control handles, even before Start.
+	void SetSourceVolumes(float toVolume)
+	{
+		if (audios == null) Start();
+		foreach (AudioSource source in audios) source.volume = toVolume;
 	}
 	
 	public float GetVolume()

@@ -45,6 +45,17 @@ public class KeyboardMenuTests
 	}
 
 	[Fact]
+	public void BackClosesTheListAfterThePopupGaveWayToMoreGems()
+	{
+		string[] shows = Shows(Game.Run("wait 3; click pulldown button; wait 1; click _dropdown_Button_GARAGE_BUTTONKEYS; wait 1; click __garage_pimpmybot_BUTTONKEYS; wait 1; " +
+			"click preview_button_BUTTONKEYS; wait 1; click buy_button; wait 1; click Button_moreGems_yes_BUTTONKEYS; wait 1; key Escape; wait 1; key Escape; wait 1; show", Game.SavedPrefs()));
+
+		Assert.DoesNotContain("more gems/", shows[0]);
+		Assert.DoesNotContain("garage list pimpmybot/", shows[0]);
+		Assert.Contains("garage/garage title: garage", shows[0]);
+	}
+
+	[Fact]
 	public void PauseMenuAndMissionsListByKeys()
 	{
 		string[] shows = Shows(Game.Run("moga connect pocket; wait 2.5; key Return; wait 5.2; key Escape; wait 0.5; key UpArrow; show; " +

@@ -31,4 +31,17 @@ public class LocalizationTests
 		Assert.Equal("portuguese", Listener.heard);
 		Assert.Equal("toque para começar", tap + "");
 	}
+
+	[Fact]
+	public void LoadedTableFallsBackFromAnUnsupportedMappingAndRemovesOnlyKnownIds()
+	{
+		LocalizationTable.GetInstance(); // the game's shared table stays the first one
+		LocalizationTable table = (LocalizationTable)Resources.Load("LocalizationTable", typeof(LocalizationTable));
+		table.systemLanguageMapping[1].tableLanguage = "catalan"; // Spanish devices get a language the table lacks
+		Application.SetSystemLanguage(SystemLanguage.Spanish);
+
+		Assert.Equal("tap to begin", table.GetString(table.GetByUserId("tap_to_begin").stringId));
+		table.Remove("no such id");
+		Assert.Equal(2, table.texts.Length);
+	}
 }

@@ -48,6 +48,12 @@ public class OptionsTests
 	}
 
 	[Fact]
+	public void MusicPlaysAtFullVolumeFromTheStart()
+	{
+		Assert.Equal(1, Game.Value(Game.LastState(Game.Run("wait 0.1; show")), "music"));
+	}
+
+	[Fact]
 	public void SoundOffSilencesEffectsAndMusicOffLastsThroughAReload()
 	{
 		InProcess.Play(Game.SavedPrefs("i musicEnabled 0", "i soundEnabled 0"));

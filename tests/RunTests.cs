@@ -33,6 +33,15 @@ public class RunTests
 	}
 
 	[Fact]
+	public void SnapGoesToTheNearestCellOfAWiderGrid()
+	{
+		GridSnap snap = new GameObject("leg").AddComponent<GridSnap>();
+		snap.snapStep = new Vector3(2, 0, 0);
+		snap.transform.position = new Vector3(1.4f, 0, 0);
+		Assert.Equal(2f, snap.GetSnapTarget().x);
+	}
+
+	[Fact]
 	public void SpaceJumpsWithFuelOnly()
 	{
 		string fuel = Game.Run(Start + "key Space; wait 0.5; show; wait 1; show", Game.SavedPrefs("s ownedDecorations Jump|FuelTank", "s equippedDecorations 3=Jump|4=FuelTank"));

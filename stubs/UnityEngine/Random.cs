@@ -9,16 +9,22 @@ namespace UnityEngine
 		static System.Random s_Rng = new System.Random(s_Seed);
 
 		// [0, 1], both ends inclusive as in Unity.
-		public static float value { get { return (float)(s_Rng.Next(0, 16777217) / 16777216.0); } }
+		public static float value { get { NotInConstructor(); return (float)(s_Rng.Next(0, 16777217) / 16777216.0); } }
 
 		public static float Range(float min, float max) { return min + (max - min) * value; }
 
 		// min inclusive, max exclusive; with min > max the result lies in (max, min].
 		public static int Range(int min, int max)
 		{
+			NotInConstructor();
 			if (min < max) return min + s_Rng.Next(max - min);
 			if (min > max) return min - s_Rng.Next(min - max);
 			return min;
+		}
+
+		static void NotInConstructor()
+		{
+			if (ScriptableObject.s_Constructing) throw new InvalidOperationException("Random is not allowed to be called from a ScriptableObject constructor");
 		}
 
 		// Uniformly distributed rotation (Shoemake).

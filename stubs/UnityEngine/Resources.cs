@@ -1,7 +1,8 @@
 // Stand-in for the Unity engine (UnityEngine): ScriptableObject and Resources. Resources.Load reads a
 // ScriptableObject asset from the JSON file "Resources/<path>.json" next to the game's assemblies: the
 // object is made with its constructor, then its serialized fields (public or [SerializeField]) are set from
-// the JSON object's properties of the same names; enums may be given by name.
+// the JSON object's properties of the same names; enums may be given by name. As in Unity, the engine's
+// Random may not be called from a ScriptableObject constructor.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -12,7 +13,14 @@ namespace UnityEngine
 {
 	public class ScriptableObject : Object
 	{
-		public static ScriptableObject CreateInstance(Type type) { return (ScriptableObject)Activator.CreateInstance(type, true); }
+		internal static bool s_Constructing;
+
+		public static ScriptableObject CreateInstance(Type type)
+		{
+			s_Constructing = true;
+			try { return (ScriptableObject)Activator.CreateInstance(type, true); }
+			finally { s_Constructing = false; }
+		}
 	}
 
 	public static class Resources

@@ -178,7 +178,7 @@ public class BotAnatomy : MonoBehaviour {
 			//Eye rolling machine
 			float newAngle;
 			
-			if (leg.xDif < 0.01f) //Moving to the left
+			if (leg.xDif < -0.01f) //Moving to the left
 			{
 				newAngle = Mathf.Atan2(-leg.xDif, wheelAngle);
 			}

@@ -324,7 +324,7 @@ public class BotController : MonoBehaviour {
 	{
 		AddScrap(DoubleGems.gemValue);
 		if (scrap && scrap.transform.GetChild(0).renderer) scrap.transform.GetChild(0).renderer.enabled = false;
-		scrap.enabled = false;
+		if (scrap) scrap.enabled = false;
 		SoundTable.PlaySound("get gem");
 	}
 	

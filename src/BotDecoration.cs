@@ -79,7 +79,7 @@ public abstract class BotDecoration : MonoBehaviour
 				PlayerInventory.equippedDecorationByGroup[decorationGroup] = null;
 
             if (this as FuelTank)
-                Jump.instance.equipped = true;
+                Jump.instance.equipped = value;
 		}
     }
     #endregion

@@ -170,22 +170,22 @@ public class Contraption : MonoBehaviour {
             {
                 if (cog.speed > 0)
                 {
-                    cog.currentSpeed = Mathf.Clamp(cog.currentSpeed + cog.acceleration, 0, cog.speed);
+                    cog.currentSpeed = Mathf.Clamp(cog.currentSpeed + cog.acceleration * Time.deltaTime, 0, cog.speed);
                 }
                 else if (cog.speed < 0)
                 {
-                    cog.currentSpeed = Mathf.Clamp(cog.currentSpeed - cog.acceleration, cog.speed, 0);
+                    cog.currentSpeed = Mathf.Clamp(cog.currentSpeed - cog.acceleration * Time.deltaTime, cog.speed, 0);
                 }
             }
             else
             {
                 if (cog.speed > 0)
                 {
-                    cog.currentSpeed = Mathf.Clamp(cog.currentSpeed - cog.drag, 0, cog.speed);
+                    cog.currentSpeed = Mathf.Clamp(cog.currentSpeed - cog.drag * Time.deltaTime, 0, cog.speed);
                 }
                 else if (cog.speed < 0)
                 {
-                    cog.currentSpeed = Mathf.Clamp(cog.currentSpeed + cog.drag, cog.speed, 0);
+                    cog.currentSpeed = Mathf.Clamp(cog.currentSpeed + cog.drag * Time.deltaTime, cog.speed, 0);
                 }
             }
 

@@ -33,6 +33,6 @@ public class GetNoGems : Mission
 
 	public override void SessionStart()
 	{
-		totalDistance = 0;
+		totalDistance = lastDistance = 0;
 	}
 }

@@ -13,6 +13,7 @@ public class HoleDetector : MonoBehaviour {
     void SessionStart () {
         isOnHole = false;
         justGotOnHole = false;
+        wasOnHole = false;
     }
 
     void OnTriggerEnter(Collider other) {

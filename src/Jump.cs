@@ -123,16 +123,16 @@ public class Jump : BotDecoration {
 			
 			if(jumping){
 				if(c.speed > 0){
-					c.currentSpeed = Mathf.Clamp(c.currentSpeed + c.acceleration,0f,c.speed);
+					c.currentSpeed = Mathf.Clamp(c.currentSpeed + c.acceleration * Time.deltaTime,0f,c.speed);
 				}else if(c.speed < 0){
-					c.currentSpeed = Mathf.Clamp(c.currentSpeed - c.acceleration,c.speed,0f);
+					c.currentSpeed = Mathf.Clamp(c.currentSpeed - c.acceleration * Time.deltaTime,c.speed,0f);
 				}
 			}else{
 				
 				if(c.speed > 0){
-					c.currentSpeed = Mathf.Clamp(c.currentSpeed - c.drag,0f,c.speed);
+					c.currentSpeed = Mathf.Clamp(c.currentSpeed - c.drag * Time.deltaTime,0f,c.speed);
 				}else if(c.speed < 0){
-					c.currentSpeed = Mathf.Clamp(c.currentSpeed + c.drag,c.speed,0f);
+					c.currentSpeed = Mathf.Clamp(c.currentSpeed + c.drag * Time.deltaTime,c.speed,0f);
 				}
 			}
 			

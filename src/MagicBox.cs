@@ -260,8 +260,8 @@ public class MagicBox : MonoBehaviour {
 
     void Start()
     {
-        Reset(true);
 	    defaultRotation = transform.rotation;
+        Reset(true);
 		regularMaterial = boxDoors[0].door.renderer.sharedMaterial;
 		
 		DevoidUtil.InvokeLater(this, 0.5f, delegate(){

@@ -55,7 +55,7 @@ public abstract class Mission: MonoBehaviour
 
     public virtual string GetProgressString()
     {
-        return "Progress: " + (int)(progress * 100f) + "%";
+        return "Progress: " + (int)(GetProgress() * 100f) + "%";
     }
 
     private string GetKey(string name)

@@ -46,6 +46,7 @@ public class NearMiss : Mission
     {
         if (!inOneRun) currentNearMissCount = GetInt("totalNearMisses", 0);
         else currentNearMissCount = 0;
+        bestNearMisses = GetInt("bestNearMisses", 0);
     }
 
     public override void SessionStart()
@@ -137,7 +138,7 @@ public class NearMissDetector : MonoBehaviour
     void OnTriggerExit(Collider other)
     {
         if (BotController.instance.distance < 15f || BotController.instance.dead) return;
-        if (other.transform == collidedTransform) exitedCollision = true;
+        exitedCollision = other.transform == collidedTransform;
 
         if (exitedCollision && (numLivesBefore == BotController.instance.lives)  && !BotController.instance.invulnerable)
             nearlyMissed = true;

@@ -343,7 +343,7 @@ public class SessionController : MonoBehaviour {
 
 		pausing.busy = false;
 		pausing.messageReceiver.SendMessage(pausing.messageToSend);
-		oldTimeScale = Time.timeScale;
+		if (GlobalController.gameState == GlobalController.GameState.Gameplay) oldTimeScale = Time.timeScale;
 		Time.timeScale = 0;
 		GlobalController.gameState = GlobalController.GameState.Paused;
 

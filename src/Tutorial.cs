@@ -463,7 +463,7 @@ public class Tutorial : MonoBehaviour {
 						rightWheelMoved = true;
 					}
 					if(lastStepUnblocked >= PlayerInventory.tutorialStage &&
-							!leftWheelMoved && leftWheelCounter.moveCounter >= 1) {
+							rightWheelMoved && !leftWheelMoved && leftWheelCounter.moveCounter >= 1) {
 						Transform trigger = AddMessageEndTrigger(lastSection);
 						AddDingDing(trigger);
 						MoveToFrontOfPlayer(trigger);

@@ -47,6 +47,7 @@ public class WheelOverHole : Mission
     {
         if(!inOneRun) currentHoleCount = GetInt("totalHoles", 0);
         else currentHoleCount = 0;
+        bestHoles = GetInt("bestHoles", 0);
     }
 
     public override void SessionStart()

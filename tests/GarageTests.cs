@@ -83,9 +83,10 @@ public class GarageTests
 	public void EquippedItemsGoOnTheRun()
 	{
 		Start("s ownedDecorations Jump|FuelTank|Armor_Light|Armor_Heavy|Hat_Top", "s equippedDecorations 1=Hat_Top|4=FuelTank|5=Armor_Light");
-		// the fuel tank: unequip, equip (which equips the jump again); then the heavy armour
-		string tank = InProcess.Do(Garage + "click __garage_upgrades_BUTTONKEYS; wait 1; key DownArrow; key Return; wait 1; show; " +
-			"click buy_button; wait 1; show; click buy_button; wait 1; show; key DownArrow; key DownArrow; key Return; wait 1; click buy_button; wait 1; show");
+		// the fuel tank: unequip (the jump goes with it), equip (which equips the jump again); then the heavy armour
+		string tank = InProcess.Do(Garage + "click __garage_upgrades_BUTTONKEYS; wait 1; key DownArrow; key Return; wait 1; show; click buy_button; wait 1; show; ");
+		Assert.False(PlayerInventory.hasJump);
+		tank += InProcess.Do("click buy_button; wait 1; show; key DownArrow; key DownArrow; key Return; wait 1; click buy_button; wait 1; show");
 		string[] shows = tank.Split("state: ");
 		Assert.Contains("__item_11/description/buy_button/equip_button_text: unequip", shows[0]);
 		Assert.Contains("__item_11/description/buy_button/equip_button_text: equip", shows[1]);

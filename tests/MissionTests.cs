@@ -27,6 +27,27 @@ public class MissionTests
 	}
 
 	[Fact]
+	public void HoleBestIsKeptAndOnlyNearMissesCount()
+	{
+		// a saved best above this run's count stays
+		string prefs = Game.SavedPrefs("s currentMissions 6|13|8", "i _mission6_totalHoles 3", "i _mission6_bestHoles 7", "s ownedDecorations Armor_Light", "s equippedDecorations 5=Armor_Light");
+		InProcess.Play(prefs);
+		InProcess.Do("click start trigger; wait 4.5");
+		BotController bot = BotController.instance;
+		TileGenerator track = TileGenerator.instance;
+		// a hit, then a rock passed beside the left wheel while blinking, gems there after it, then a near miss
+		InProcess.Place(track.desertTiles.obstacleProps[0], 3, 20);
+		InProcess.Place(track.desertTiles.obstacleProps[0], 0, 22);
+		InProcess.Place(track.desertTiles.scrapFormations[0], 0, 30, 1);
+		InProcess.Place(track.desertTiles.obstacleProps[0], 0, 40);
+		while (bot.transform.position.z < 42) UnityEngine.Engine.Step();
+		Assert.Equal("Progress: 1 / 10", PlayerInventory.missionsById[13].GetProgressString());
+		InProcess.Crash(0, 46);
+		InProcess.Do("wait 3");
+		Assert.Contains("_mission6_bestHoles\t7", File.ReadAllText(prefs));
+	}
+
+	[Fact]
 	public void CompletedMissionFillsTheBarLevelsUpAndIsReplaced()
 	{
 		string prefs = Game.SavedPrefs("s currentMissions 1|2|8", "s clearedMissions 3", "f _mission1_totalDistance 299", "i currentExp 4");

@@ -137,10 +137,11 @@ public class RunTests
 		DriveTo(bot, 25);
 		CritterController critter = InProcess.Place(track.desertTiles.critter, 5, 28).GetComponent<CritterController>();
 		DriveTo(bot, 28.6f);
+		bot.AddOneScrap(); // a gem given without a collider
 
 		string text = InProcess.Output;
-		Assert.Equal(5, Regex.Matches(text, "sound: get gem").Count);
-		Assert.Equal(5, bot.scrapMetal);
+		Assert.Equal(6, Regex.Matches(text, "sound: get gem").Count);
+		Assert.Equal(6, bot.scrapMetal);
 		Assert.Contains("sound: get magic box", text);
 		Assert.Equal(boxes + 1, PlayerInventory.magicBoxes);
 		Assert.Contains("sound: critter kill", text);
@@ -159,7 +160,7 @@ public class RunTests
 		SectionController first = Sections().Single(s => s.sectionId == 1);
 		var obstacles = new System.Collections.Generic.Dictionary<int, int>();
 		var tilesets = new System.Collections.Generic.HashSet<TileGenerator.TileTheme>();
-		int mostSections = 0, objectsAt30 = 0;
+		int mostSections = 0, objectsAt30 = 0, badMaps = 0;
 		float loudestStatic = 0;
 		// A minute, then on until the music has changed biome (each change has a 1 in 4 chance
 		// of picking the same biome).
@@ -174,6 +175,8 @@ public class RunTests
 			foreach (SectionController s in sections)
 				if (!s.transitionSection && s.sectionId > 0)
 					obstacles[s.sectionId] = s.sectionMap.Count(c => c != 'X' && c != ',');
+			// each section map is its 30 rows of 7 tiles, in the map's own tokens
+			badMaps += Sections().Count(s => s.sectionId > 0 && (s.sectionMap.Length != 210 || s.sectionMap.Any(c => "X,#.O1234567BCDEFG".IndexOf(c) < 0)));
 			if (frame == 900) objectsAt30 = Engine.Objects.Count();
 		}
 		Host.Show();
@@ -182,6 +185,7 @@ public class RunTests
 		Assert.True(Game.Value(state, "section") >= 15);
 		Assert.True(first == null);
 		Assert.True(mostSections <= 5);
+		Assert.Equal(0, badMaps);
 		Assert.True(Game.Value(state, "objects") < 2 * objectsAt30);
 		Assert.True(tilesets.Count > 1);
 		Assert.True(loudestStatic > 0.9f);

@@ -28,13 +28,15 @@ public class SessionTests
 	[Fact]
 	public void PauseFreezesAndResumeContinues()
 	{
-		string output = Game.Run(Start + "key Escape; wait 1; show; key LeftArrow; click resume; wait 1; show; app pause; app resume; show", Game.SavedPrefs());
+		string output = Game.Run(Start + "key Escape; wait 1; show; key LeftArrow; click resume; wait 1; show; app pause; app resume; show; " +
+			"click resume; app pause; app resume; click resume; wait 1; show", Game.SavedPrefs());
 
 		string[] states = output.Split("state: ");
 		Assert.StartsWith("Paused timeScale: 0", states[1]);
 		Assert.Contains("pause menu/paused: paused", output);
 		Assert.StartsWith("Gameplay timeScale: 1", states[2]);
 		Assert.StartsWith("Paused timeScale: 0", states[3]);
+		Assert.StartsWith("Gameplay timeScale: 1", states[4]); // paused again while the resume waited
 		Assert.True(Game.Value("state: " + states[2], "distance") > Game.Value("state: " + states[1], "distance"));
 		Assert.Equal(Game.Value("state: " + states[1], "wheels"), Game.Value("state: " + states[2], "wheels")); // no steering while paused
 	}

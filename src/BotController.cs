@@ -292,7 +292,7 @@ public class BotController : MonoBehaviour {
 		while(time < jumpingParams.downTime)
 		{
 			float t = time / jumpingParams.downTime;
-			float curY = DevoidUtil.CurveLerp(destPos, basePos, t, jumpingParams.upCurve, true);
+			float curY = DevoidUtil.CurveLerp(destPos, basePos, t, jumpingParams.downCurve, true);
 			Vector3 pos = transform.position;
 			pos.y = curY;
 			transform.position = pos;

@@ -144,7 +144,7 @@ public partial class MainScene
 		jetVolume.soundType = VolumeControl.SoundType.Sound;
 		jetVolume.sourcesToConsider = new[] { jetSound };
 		bot.jumpingParams = new BotController.Jumping {
-			hoverTime = 0.5f, upCurve = AnimationCurve.EaseInOut(0, 0, 0.8f, 1), hoverCurve = Scenes.Ease(), downCurve = Scenes.Ease(), sound = jetVolume,
+			hoverTime = 0.5f, upCurve = AnimationCurve.EaseInOut(0, 0, 0.8f, 1), hoverCurve = Scenes.Ease(), downCurve = AnimationCurve.EaseInOut(0, 0, 0.8f, 1), sound = jetVolume,
 			thrusters = new[] { Hidden("left thruster", head.transform, -0.25f, -0.2f).transform, Hidden("right thruster", head.transform, 0.25f, -0.2f).transform } };
 		bot.deathParticles = Scenes.Obj("death particles", t).AddComponent<ParticleSystem>();
 		bot.hitShakeParams = new Shaker.ShakeParams();

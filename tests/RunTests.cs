@@ -176,7 +176,7 @@ public class RunTests
 				if (!s.transitionSection && s.sectionId > 0)
 					obstacles[s.sectionId] = s.sectionMap.Count(c => c != 'X' && c != ',');
 			// each section map is its 30 rows of 7 tiles, in the map's own tokens
-			badMaps += Sections().Count(s => s.sectionId > 0 && (s.sectionMap.Length != 210 || s.sectionMap.Any(c => "X,#.O1234567BCDEFG".IndexOf(c) < 0)));
+			badMaps += sections.Count(s => s.sectionId > 0 && (s.sectionMap.Length != 210 || s.sectionMap.Any(c => "X,#.O1234567BCDEFG".IndexOf(c) < 0)));
 			if (frame == 900) objectsAt30 = Engine.Objects.Count();
 		}
 		Host.Show();

@@ -1033,7 +1033,7 @@ public class SessionController : MonoBehaviour {
 			endGame.globalBg.SendMessage("OnClick");
 		}
 		
-		int coins = (int)BotController.instance.scrapMetal;
+		int coins = BotController.instance.scrapMetal;
 		int score = (int)BotController.instance.distance;
 
         PlayerInventory.totalCoins += coins;

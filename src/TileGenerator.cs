@@ -1014,7 +1014,7 @@ public class TileGenerator : MonoBehaviour {
         TileSet theTileSet = GetTileSet(sectCtl.theme);
 
         for(int i = 0; i < vert;) {
-            if(sectCtl.sectionId + (float)(i / (float) vert) < emptySectionsAtStart) {
+            if(sectCtl.sectionId + i / (float) vert < emptySectionsAtStart) {
                 sectCtl.sectionMap += "XXXXXXX";
                 i++;
                 continue;

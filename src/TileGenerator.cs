@@ -476,9 +476,9 @@ public class TileGenerator : MonoBehaviour {
         lastSections.Enqueue(sectCtl);
         
         // send the user to the next theme in the section
-        Transform uh = tutorial.AddTrigger(sectCtl, 0);
-        tutorial.AddButtonMessage(uh, this.gameObject, "UpdateSection");
-		uh.parent = sectCtl.transform;
+        Transform trigger = tutorial.AddTrigger(sectCtl, 0);
+        tutorial.AddButtonMessage(trigger, this.gameObject, "UpdateSection");
+		trigger.parent = sectCtl.transform;
 		
         Transform terrainChunk;
 		if(sectCtl.theme != sectCtl.nextTheme) {

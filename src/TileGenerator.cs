@@ -916,12 +916,12 @@ public class TileGenerator : MonoBehaviour {
                     int propVSize = 100;
                     int k;
                     for(k = 0; k < 5 && (j + propHSize > hor || i + propVSize > vert); k++) {
-                        Transform prop2 = GetTileSet(sectCtl.theme).RandomTileFromSet(TileKind.Obstacle);
-                        propHSize = prop2.GetComponent<GenericProp>().horizontalSize; 
-                        propVSize = prop2.GetComponent<GenericProp>().verticalSize;
-                        PoolPointer pointer = prop2.GetComponent<PoolPointer>();
+                        Transform candidate = GetTileSet(sectCtl.theme).RandomTileFromSet(TileKind.Obstacle);
+                        propHSize = candidate.GetComponent<GenericProp>().horizontalSize; 
+                        propVSize = candidate.GetComponent<GenericProp>().verticalSize;
+                        PoolPointer pointer = candidate.GetComponent<PoolPointer>();
                         if(pointer != null)
-                            pointer.pool.Free(prop2);
+                            pointer.pool.Free(candidate);
                     }
 
                     if(k < 5) {

@@ -956,8 +956,8 @@ public class TileGenerator : MonoBehaviour {
                     chunk.Append('X');
                 }
             }
-            int k2;
-            for(k2 = 0; k2 < 5 && !CheckLane(chunk, i * hor, hor); k2++) {
+            int tries;
+            for(tries = 0; tries < 5 && !CheckLane(chunk, i * hor, hor); tries++) {
                 // remove all props in that line
                 char c;
                 for(c = '1'; c <= '7'; c++) {
@@ -992,12 +992,12 @@ public class TileGenerator : MonoBehaviour {
             }
 
             if(chunk.Length != ((i + 1) * hor)) {
-                string lol = chunk.ToString().Substring(i * hor);
-                Debug.LogError("[RandomChunk] Lane length ("+ lol + ") != "+ hor + "!");
+                string lane = chunk.ToString().Substring(i * hor);
+                Debug.LogError("[RandomChunk] Lane length ("+ lane + ") != "+ hor + "!");
             }
-            if(k2 >= 5) {
-                string lol = chunk.ToString().Substring(i * hor);
-                Debug.LogWarning("[RandomChunk] Could not fix lane ("+ lol + ", prev=" + prevLine + ") after " + k2 + " tries!");
+            if(tries >= 5) {
+                string lane = chunk.ToString().Substring(i * hor);
+                Debug.LogWarning("[RandomChunk] Could not fix lane ("+ lane + ", prev=" + prevLine + ") after " + tries + " tries!");
             }
         }
 

@@ -1121,7 +1121,7 @@ public class TileGenerator : MonoBehaviour {
                 }); 
 
                 bool valid = true;
-                for(int lol = 0; lol < 5; lol++) {
+                for(int attempt = 0; attempt < 5; attempt++) {
                     scrapPosV = UnityEngine.Random.Range(1, vert - prop.verticalSize);
                     scrapPosH = UnityEngine.Random.Range(1, hor - prop.horizontalSize);
                     valid = true;
@@ -1150,7 +1150,7 @@ public class TileGenerator : MonoBehaviour {
                 GenericProp prop = critter.GetComponent<GenericProp>();
                 
                 bool valid = true;
-                for(int lol = 0; lol < 5; lol++) {
+                for(int attempt = 0; attempt < 5; attempt++) {
                     critterPosV = UnityEngine.Random.Range(1, vert - prop.verticalSize);
                     critterPosH = UnityEngine.Random.Range(1, hor - prop.horizontalSize);
                     valid = true;
@@ -1181,7 +1181,7 @@ public class TileGenerator : MonoBehaviour {
                 GenericProp prop = box.GetComponent<GenericProp>();
 
                 bool valid = true;
-                for(int lol = 0; lol < 5; lol++) {
+                for(int attempt = 0; attempt < 5; attempt++) {
                     magicBoxPos = UnityEngine.Random.Range(1, vert - prop.verticalSize);
                     valid = true;
                     for(int i = magicBoxPos; i < magicBoxPos + prop.verticalSize; i++) {

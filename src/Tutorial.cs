@@ -338,9 +338,9 @@ public class Tutorial : MonoBehaviour {
 	}
 	
 	public void AddButtonMessage(Transform button, GameObject target, string message) {
-		UIButtonMessage buttonEnable = button.gameObject.AddComponent<UIButtonMessage>();
-		buttonEnable.target = target;
-		buttonEnable.functionName = message;
+		UIButtonMessage buttonMessage = button.gameObject.AddComponent<UIButtonMessage>();
+		buttonMessage.target = target;
+		buttonMessage.functionName = message;
 	}
 	
 	void AddDingDing(Transform button) {

@@ -611,19 +611,19 @@ public class Tutorial : MonoBehaviour {
 		case 70:
 			sectCtl.sectionMap = GetEmptyLines(vert,hor);
 			if(sectionsOnCurrentStep < 2) {
-				Transform prefab = TileGenerator.instance.PoolInstantiate(DevoidUtil.RandomPick(TileGenerator.instance.desertTiles.scrapFormations));
-				GenericProp prop = prefab.GetComponent<GenericProp>();
+				Transform scrap = TileGenerator.instance.PoolInstantiate(DevoidUtil.RandomPick(TileGenerator.instance.desertTiles.scrapFormations));
+				GenericProp prop = scrap.GetComponent<GenericProp>();
 				int vPos = UnityEngine.Random.Range(1, vert-prop.verticalSize-15);
 				int hPos = UnityEngine.Random.Range(1, hor-prop.horizontalSize);
-				prefab.parent = sectCtl.transform;
-				prefab.position = sectCtl.transform.position + (vPos * Vector3.forward) + (hPos * Vector3.right) + 1 * Vector3.up;
+				scrap.parent = sectCtl.transform;
+				scrap.position = sectCtl.transform.position + (vPos * Vector3.forward) + (hPos * Vector3.right) + 1 * Vector3.up;
 				
-				prefab = TileGenerator.instance.PoolInstantiate(DevoidUtil.RandomPick(TileGenerator.instance.desertTiles.scrapFormations));
-				prop = prefab.GetComponent<GenericProp>();
+				scrap = TileGenerator.instance.PoolInstantiate(DevoidUtil.RandomPick(TileGenerator.instance.desertTiles.scrapFormations));
+				prop = scrap.GetComponent<GenericProp>();
 				vPos = UnityEngine.Random.Range(15, vert-prop.verticalSize);
 				hPos = UnityEngine.Random.Range(1, hor-prop.horizontalSize);
-				prefab.parent = sectCtl.transform;
-				prefab.position = sectCtl.transform.position + (vPos * Vector3.forward) + (hPos * Vector3.right) + 1 * Vector3.up;
+				scrap.parent = sectCtl.transform;
+				scrap.position = sectCtl.transform.position + (vPos * Vector3.forward) + (hPos * Vector3.right) + 1 * Vector3.up;
 			} else {
 				if(!passedChunks && !generatedChunks) {
 					Transform trigger = AddMessageEndTrigger(sectCtl);

@@ -18,8 +18,7 @@ public class Boost : Utility {
 	void SessionStart(){
 		if(!enabled) return;
 		
-		BotController ctrlr = (BotController)NGUITools.FindInParents<BotController>(gameObject);
-		ctrlr.SendMessage("CloseLegs");
+		NGUITools.FindInParents<BotController>(gameObject).SendMessage("CloseLegs");
 	}
 	
 	void SessionStartFinal(){

@@ -6,14 +6,14 @@ public class MaterialSwap : BotDecoration
 	public Renderer[] meshesToSwap;
 	public Material newMaterial;
 	public Material vanillaMaterial;
-	Material[] oldMaterial;
+	Material[] oldMaterials;
 	
 	public override void Activate ()
 	{
 		foreach(Renderer m in meshesToSwap)
 		{
-            if (oldMaterial == null)
-                oldMaterial = System.Array.ConvertAll(meshesToSwap, r => r.sharedMaterial);
+            if (oldMaterials == null)
+                oldMaterials = System.Array.ConvertAll(meshesToSwap, r => r.sharedMaterial);
 			m.material = newMaterial;
 		}
 	}
@@ -28,7 +28,7 @@ public class MaterialSwap : BotDecoration
 	
 	public override void Revert ()
 	{
-        if (oldMaterial == null)
+        if (oldMaterials == null)
         {
             Debug.LogWarning("[MaterialSwap] Material Swap was not activated!");
             return;
@@ -36,8 +36,8 @@ public class MaterialSwap : BotDecoration
 
 		for(int i = 0; i < meshesToSwap.Length; i++)
 		{
-            meshesToSwap[i].material = oldMaterial[i];
+            meshesToSwap[i].material = oldMaterials[i];
 		}
-        oldMaterial = null;
+        oldMaterials = null;
 	}
 }

@@ -115,7 +115,7 @@ public class SectionController : MonoBehaviour
         objectsToDestroy = new Queue<GameObject>();
     }
 
-    private void Update2()
+    private void DestroyQueuedObjects()
     {
 
         if (objectsToDestroy.Count == 0)
@@ -151,6 +151,6 @@ public class SectionController : MonoBehaviour
         {
             DestroySection();
         }
-        Update2();
+        DestroyQueuedObjects();
     }
 }

@@ -247,12 +247,12 @@ public class ChunkList : MonoBehaviour
             int difficulty = chunkData[chunkData.IndexOfAny(diffChars)] - '0';
             bool needsJump = chunkData.IndexOf('J') != -1;
             bool hasCoins = chunkData.IndexOf('$') != -1;
-            Chunk newChunk2 = new Chunk(newChunk, needsJump, hasCoins);
-            chunksByDifficulty[difficulty].Add(newChunk2);
+            Chunk processedChunk = new Chunk(newChunk, needsJump, hasCoins);
+            chunksByDifficulty[difficulty].Add(processedChunk);
 
-            newChunk2.minLeeway = leewaysByDifficulty[difficulty].minLeeWay;
-            newChunk2.leewayFactor = leewaysByDifficulty[difficulty].leeWayFallFactor;
-            newChunk2.leeway = leewaysByDifficulty[difficulty].maxLeeWay;
+            processedChunk.minLeeway = leewaysByDifficulty[difficulty].minLeeWay;
+            processedChunk.leewayFactor = leewaysByDifficulty[difficulty].leeWayFallFactor;
+            processedChunk.leeway = leewaysByDifficulty[difficulty].maxLeeWay;
         }
 
         chunksProcessed = true;

@@ -163,7 +163,7 @@ public class MeshGenerator : MonoBehaviour {
     	Mesh result;
     	
     	bool top, front, left, right, frontflip, leftflip;
-    	int number, offset, x, y, i, vertexCount, textureCount;
+    	int number, offset, x, y, i, vertexCount, textureIndex;
     	
     	if(height == -1) {
     		height = chunk.Length / width;
@@ -225,39 +225,39 @@ public class MeshGenerator : MonoBehaviour {
     			number = y * width + x;
     			
     			if(chunk[number] != '#') {
-					textureCount = 0;
+					textureIndex = 0;
 					TileGenerator.TileSet texSet = theme;
 					
 					if(isTransition && Random.value < y / (float)height) {
 						texSet = nextTheme;
 						
-						textureCount = theme.groundTiles.Length;
+						textureIndex = theme.groundTiles.Length;
     				}
 					
 					if(texSet.theme == TileGenerator.TileTheme.Concrete) {
     					if(x != 3) {
-    						textureCount += Random.Range(1, texSet.groundTiles.Length);
+    						textureIndex += Random.Range(1, texSet.groundTiles.Length);
     					}
 					} else {
-						textureCount += Random.Range(0, texSet.groundTiles.Length);
+						textureIndex += Random.Range(0, texSet.groundTiles.Length);
 					}
     				
     				if(y == height-1) {
-    					AddTop(x, y, textureCount, 0.01f);
+    					AddTop(x, y, textureIndex, 0.01f);
     				} else {
-    					AddTop(x, y, textureCount);
+    					AddTop(x, y, textureIndex);
     				}
     				
     				if(x > width/2 && chunk[number-1] == '#') {
-    					AddLeft(x,y, textureCount);
+    					AddLeft(x,y, textureIndex);
     				}
     				
     				if(x < width/2 && chunk[number+1] == '#') {
-    					AddRight(x,y, textureCount);
+    					AddRight(x,y, textureIndex);
     				}
     				
     				if(y == 0 || chunk[number-width] == '#') {
-    					AddFront(x,y, textureCount);
+    					AddFront(x,y, textureIndex);
     				}
 				}
     		}

@@ -20,8 +20,8 @@ public class AutoHover : MonoBehaviour
 		t = Mathf.Repeat(t + Time.deltaTime, period);
 
 		float noise = (curve.Evaluate(t/period));
-		Vector3 x = transform.localPosition;
-		x.y = pivot.y + noise*amplitude;
-		transform.localPosition = x;
+		Vector3 pos = transform.localPosition;
+		pos.y = pivot.y + noise*amplitude;
+		transform.localPosition = pos;
 	}
 }

@@ -62,9 +62,9 @@ public class AutoRotate : MonoBehaviour
 				t = Mathf.Repeat(t + Time.deltaTime, hoverPeriod);
 
                 float noise = Mathf.Sin(t * sinFactor);
-				Vector3 x = pivot;
-				x.y += noise*hoverAmplitude;
-				cachedTransform.localPosition = x;
+				Vector3 pos = pivot;
+				pos.y += noise*hoverAmplitude;
+				cachedTransform.localPosition = pos;
 			}
 		}
 	}

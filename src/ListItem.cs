@@ -61,7 +61,7 @@ public class ListItem : MonoBehaviour {
 	
 	void Preview (bool show)
 	{
-		var q = GarageBot.instance.transform;
+		var garageBot = GarageBot.instance.transform;
 		
 		var previewButtonKeys = previewButton.GetComponent<UIButtonKeys>();
 		var buyButtonKeys = buyButton.GetComponent<UIButtonKeys>();
@@ -69,9 +69,9 @@ public class ListItem : MonoBehaviour {
 		if (show){
 			PlayerInventory.ClearPlayerDecorationsOfGroup(decoration.decorationGroup, true, true);
 
-			var obj = PlayerInventory.FindDecoration(q, decoration);
+			var garageDecoration = PlayerInventory.FindDecoration(garageBot, decoration);
 
-			obj.Activate();
+			garageDecoration.Activate();
 
 			if (decoration.GetPrice() <= PlayerInventory.totalCoins){
 				PlayerInventory.viewedDecorations.Add(decoration.name);

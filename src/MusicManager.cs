@@ -30,7 +30,7 @@ public class MusicManager : MonoBehaviour
 	}
 	
 	float referenceMusicVolume = 0f;
-	float oldVolume = 0f;
+	float oldDistToTarget01 = 0f;
 	
 	// Update is called once per frame
 	void Update () 
@@ -57,7 +57,7 @@ public class MusicManager : MonoBehaviour
 			float startFadeProgress = 0.3f;
 			float endFadeProgress = 0.7f;
 			
-			if (oldVolume < startFadeProgress && distToTarget01 >= startFadeProgress)
+			if (oldDistToTarget01 < startFadeProgress && distToTarget01 >= startFadeProgress)
 			{
 				float oldMusicProgress = musicControl.sourcesToConsider[0].time / musicControl.sourcesToConsider[0].clip.length;
 				
@@ -84,7 +84,7 @@ public class MusicManager : MonoBehaviour
 			musicControl.SetVolume(referenceMusicVolume * musicVolume01);
 			staticControl.SetVolume(1f * (1f - musicVolume01));
 			
-			oldVolume = distToTarget01;
+			oldDistToTarget01 = distToTarget01;
 		}
 		else
 		{

@@ -222,7 +222,6 @@ public class DevoidUtil : MonoBehaviour
 		// Using simpsons rule ( for each tiny interval of delta (b-a), we can say the curve integral of that interval
 		// is a Quadratic curve and calculate its integral
 
-		int total = precision;
 		// precision must be even for the alternating weights to follow Simpson's rule. Example: a
 		// constant curve of 1 with precision 16 sums 1+1 at the ends, 4 times 8 odd points and 2
 		// times 7 even points, 48 in all, and 48 times 1/16 divided by 3 gives 1.
@@ -233,7 +232,7 @@ public class DevoidUtil : MonoBehaviour
 		{
 			float height = curve.Evaluate( a + dif * i );
 			
-			if( i == 0 || i == total )
+			if( i == 0 || i == precision )
 			{
 				res += height;
 				continue;

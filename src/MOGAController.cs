@@ -575,22 +575,22 @@ public class MOGAController : MonoBehaviour
 			// Update cached state
 			switch( axis )
 			{
-			case 0:
+			case MOGAController.AXIS_X:
 				axisX_cached = value;
 				break;
-			case 1:
+			case MOGAController.AXIS_Y:
 				axisY_cached = value;
 				break;
-			case 11:
+			case MOGAController.AXIS_Z:
 				axisZ_cached = value;
 				break;
-			case 14:
+			case MOGAController.AXIS_RZ:
 				axisRZ_cached = value;
 				break;
-			case 17:
+			case MOGAController.AXIS_LTRIGGER:
 				axisLTrigger_cached = value;
 				break;
-			case 18:
+			case MOGAController.AXIS_RTRIGGER:
 				axisRTrigger_cached = value;
 				break;
 			}

@@ -553,23 +553,23 @@ public class MOGAController : MonoBehaviour
 			string[] splatMessage = message.Split( new char[]{' '} );
 			int axis = System.Convert.ToInt32( splatMessage[0] );
 			
-			int i = splatMessage[1].IndexOf( ',' );
+			int comma = splatMessage[1].IndexOf( ',' );
 			
-			if ( i != -1 )
-				splatMessage[1] = splatMessage[1].Substring( 0, i ) + '.' + splatMessage[1].Substring( i + 1 );
+			if ( comma != -1 )
+				splatMessage[1] = splatMessage[1].Substring( 0, comma ) + '.' + splatMessage[1].Substring( comma + 1 );
 			
 			float value = float.Parse( splatMessage[1], System.Globalization.CultureInfo.InvariantCulture );
 			
 			// Update listeners
-			for ( int i2 = 0; i2 < axisListeners.Count; i2++ )
+			for ( int i = 0; i < axisListeners.Count; i++ )
 			{
-				if ( axisListeners[i2] == null || axisListeners[i2].Equals( null ) )
+				if ( axisListeners[i] == null || axisListeners[i].Equals( null ) )
 				{
-					axisListeners.RemoveAt( i2-- );
+					axisListeners.RemoveAt( i-- );
 					continue;
 				}
 				
-				axisListeners[i2].AxisMoved( axis, value );
+				axisListeners[i].AxisMoved( axis, value );
 			}
 			
 			// Update cached state

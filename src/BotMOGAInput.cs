@@ -116,19 +116,19 @@ public class BotMOGAInput : BotInputBase, MOGAController.IAxisEventReceiver, MOG
 
 	public void AxisMoved(int axis, float value)
 	{
-		if (axis == 0)
+		if (axis == MOGAController.AXIS_X)
 		{
 			currentLXValue = value;
 		}
-		else if (axis == 1)
+		else if (axis == MOGAController.AXIS_Y)
 		{
 			currentLYValue = value;
 		}
-		else if (axis == 11)
+		else if (axis == MOGAController.AXIS_Z)
 		{
 			currentRXValue = value;
 		}
-		else if (axis == 14)
+		else if (axis == MOGAController.AXIS_RZ)
 		{
 			currentRYValue = value;
 		}

@@ -166,7 +166,7 @@ public class BotMOGAInput : BotInputBase, MOGAController.IAxisEventReceiver, MOG
 					break;
 			}
 			
-			if (MOGAController.isConnected && MOGAController.connectedModel == 0)
+			if (MOGAController.isConnected && MOGAController.connectedModel == MOGAController.ACTION_VERSION_MOGA)
 			{
 				switch (button)
 				{

@@ -215,10 +215,10 @@ public class PlatformDisable : MonoBehaviour
 			if (SessionController.usingController)
 				Disable();
 
-		if (onlyForMogaPocket && MOGAController.connectedModel != 0)
+		if (onlyForMogaPocket && MOGAController.connectedModel != MOGAController.ACTION_VERSION_MOGA)
 		    Disable();
 
-		if (onlyForMogaPro && MOGAController.connectedModel != 1)
+		if (onlyForMogaPro && MOGAController.connectedModel != MOGAController.ACTION_VERSION_MOGAPRO)
 		    Disable();
 
 		if (onlyForMogaPocket || onlyForMogaPro)

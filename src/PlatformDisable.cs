@@ -51,24 +51,24 @@ public class PlatformDisable : MonoBehaviour
 
 	void Disable()
 	{
-		var enabled = false;
+		var keepEnabled = false;
 
 		// return if will be managed by orientations
 		if (onlyOnPortrait || onlyOnLandscape)
 			return;
 
 		if (keepEnabledIfUsingController && SessionController.usingController)
-			enabled = true;
+			keepEnabled = true;
 
 		if (targetBehaviours != null)
 			foreach (var b in targetBehaviours)
-				b.enabled = enabled;
+				b.enabled = keepEnabled;
 
 		if (targetColliders != null)
 			foreach (var c in targetColliders)
-				c.enabled = enabled;
+				c.enabled = keepEnabled;
 
-		if (targetObjects != null && !enabled)
+		if (targetObjects != null && !keepEnabled)
 			foreach (var o in targetObjects)
 				Destroy(o);
 	}
